@@ -313,6 +313,7 @@ public class SaveReplay : MonoBehaviour {
 					}
 
 				}
+			}
 			
 			
 			//Playing back ghost
@@ -440,7 +441,6 @@ public class SaveReplay : MonoBehaviour {
             hintTimer++;
         }
 	}
-}
 
 
 	public void Save(bool upload){

@@ -1,0 +1,46 @@
+// The start: a console host that plays the part of the Unity player. It builds a scene, runs the frame loop and takes typed input,
+// a line a frame: key or button names to press (several joined by '+'), Axis=value to hold an axis, type:TEXT, click:LABEL, wait SECONDS.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program {
+	static Dictionary<TextMesh, string> shown = new Dictionary<TextMesh, string>();
+	static string shownLabels = "";
+
+	public static void Main(string[] args) {
+		Engine.Reset();
+		Scenes.Register();
+		Application.dataPath = Path.Combine(Directory.GetCurrentDirectory(), "Data");
+		Engine.LoadLevel(args.Length > 0 ? args[0] : "Boot");
+		string line;
+		while (!Engine.quit && (line = Console.ReadLine()) != null) {
+			line = line.Trim();
+			if (line.StartsWith("wait ")) {
+				float seconds = float.Parse(line.Substring(5), CultureInfo.InvariantCulture);
+				for (int i = 0; i < (int)System.Math.Round(seconds / 0.02f) && !Engine.quit; i++) Frame();
+				continue;
+			}
+			if (line.StartsWith("type:")) Engine.Type(line.Substring(5));
+			else if (line.StartsWith("click:")) Engine.Click(line.Substring(6));
+			else if (line.Contains("=")) Engine.SetAxis(line.Split('=')[0], float.Parse(line.Split('=')[1], CultureInfo.InvariantCulture));
+			else foreach (string key in line.Split('+')) if (key != "") Engine.Tap(key);
+			Frame();
+		}
+	}
+
+	static void Frame() {
+		Engine.Step();
+		foreach (TextMesh tm in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh))) {
+			string old;
+			if (tm.text != null && tm.text != "" && (!shown.TryGetValue(tm, out old) || old != tm.text)) Console.WriteLine("[" + tm.name + "] " + tm.text);
+			shown[tm] = tm.text;
+		}
+		string labels = string.Join(" | ", Engine.labels);
+		if (labels != shownLabels && labels != "") Console.WriteLine("[GUI] " + labels);
+		shownLabels = labels;
+	}
+}
