@@ -13,7 +13,11 @@ public class SaveData : ISerializable
     public Vector3[] replayTransform;
     public string[] replayExtra;
 
-    public SaveData() { }
+    public SaveData()
+    {
+        replayTransform = new Vector3[50000];
+        replayExtra = new string[50000];
+    }
 
     public SaveData(SerializationInfo info, StreamingContext ctxt)
     {
