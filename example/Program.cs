@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Program {
 	static Dictionary<TextMesh, string> shown = new Dictionary<TextMesh, string>();
-	static string shownLabels = "";
+	static string shownLabels = "", shownLevel = "";
 
 	public static void Main(string[] args) {
 		Engine.Reset();
@@ -34,6 +34,7 @@ public static class Program {
 
 	static void Frame() {
 		Engine.Step();
+		if (Application.loadedLevelName != shownLevel) Console.WriteLine("[level] " + (shownLevel = Application.loadedLevelName));
 		foreach (TextMesh tm in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh))) {
 			string old;
 			if (tm.text != null && tm.text != "" && (!shown.TryGetValue(tm, out old) || old != tm.text)) Console.WriteLine("[" + tm.name + "] " + tm.text);

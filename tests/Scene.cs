@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using ManagedSteam;
 using UnityEngine;
 using Xunit;
@@ -7,7 +10,13 @@ using Xunit;
 
 // Every test starts from a fresh player: the example's scene builders registered, an empty data folder, Steam reset.
 public abstract class Scene {
+	// The scripts' own statics (MainScript's settings, Element's state ...) as the program starts, put back before each test.
+	static readonly Dictionary<FieldInfo, object> statics = typeof(MainScript).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)).Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.ToDictionary(f => f, f => f.GetValue(null));
+
 	protected Scene() {
+		foreach (KeyValuePair<FieldInfo, object> s in statics) s.Key.SetValue(null, s.Value);
 		Engine.Reset();
 		Engine.onLog = null;
 		SteamHost.Reset();

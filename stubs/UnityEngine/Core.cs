@@ -273,7 +273,11 @@ namespace UnityEngine {
 		}
 		public Quaternion rotation {
 			get { return m_Parent == null ? localRotation : m_Parent.rotation * localRotation; }
-			set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+			set {
+				float m = Mathf.Sqrt(value.x * value.x + value.y * value.y + value.z * value.z + value.w * value.w);
+				value = new Quaternion(value.x / m, value.y / m, value.z / m, value.w / m);
+				localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
+			}
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
