@@ -256,8 +256,13 @@ namespace UnityEngine {
 
 	public static class GUI {
 		internal static HashSet<string> clicks = new HashSet<string>(), pending = new HashSet<string>();
-		internal static void BeginFrame() { clicks = pending; pending = new HashSet<string>(); }
-		public static bool Button(Rect position, string text) { return clicks.Contains(text); }
+		static Dictionary<string, int> drawn = new Dictionary<string, int>();
+		internal static void BeginFrame() { clicks = pending; pending = new HashSet<string>(); drawn.Clear(); }
+		// The host clicks a button by its text; LABEL#N is the Nth button drawn with that text in a frame.
+		public static bool Button(Rect position, string text) {
+			int n; drawn[text] = n = (drawn.TryGetValue(text, out n) ? n : 0) + 1;
+			return clicks.Contains(n == 1 ? text : text + "#" + n);
+		}
 		public static void Label(Rect position, string text) { Engine.labels.Add(text); }
 	}
 
