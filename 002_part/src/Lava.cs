@@ -12,7 +12,7 @@ public class Lava : MonoBehaviour
 	void OnTriggerEnter(Collider other)
 	{
 		// Entering cuts the rigidbody's speed to a tenth, for example 8 down to 0.8.
-		if (other.collider.tag == "player")
+		if (other.collider.tag == "Player")
 			other.rigidbody.velocity = other.rigidbody.velocity/10;
 	}
 }
