@@ -1263,7 +1263,7 @@ public class MainMenu : MonoBehaviour
 				}
 				else if(selectedButton == 41){
 					
-					steamAPI.ShowLeaderBoardOverlay(Application.loadedLevelName);
+					steamAPI.ShowLeaderBoardOverlay(currentLevelSelected);
 				}
 				else if(selectedButton == 42){
 					CloseRaceDetails();
@@ -2009,9 +2009,6 @@ public class MainMenu : MonoBehaviour
 			
 			int levelID = 0;
 			
-			//only connect if ghosts are on
-			if(MainScript.ghosts == true)
-			{
 				for(int i = 0;i<detailsLevelNames.Length;i++)
 				{
 					if(myLevelName == detailsLevelNames[i])
@@ -2021,6 +2018,9 @@ public class MainMenu : MonoBehaviour
 					}
 				}
 				Debug.Log("lastselectedRace = " + lastSelectedRace);
+			//only connect if ghosts are on
+			if(MainScript.ghosts == true)
+			{
 				
 				//checks
 				if(steamAPI != null)

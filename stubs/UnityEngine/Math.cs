@@ -9,8 +9,6 @@ public struct Vector2 {
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
 	public static Vector2 zero { get { return new Vector2(0, 0); } }
 	public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-	public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-	public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 }
 
 // Serializable: SaveLoad writes Vector3 arrays with BinaryFormatter.
@@ -30,7 +28,7 @@ public struct Vector3 {
 	public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 	public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
 
-	public static Vector3 Cross(Vector3 a, Vector3 b) {
+	internal static Vector3 Cross(Vector3 a, Vector3 b) {
 		return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 	}
 	public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
@@ -79,7 +77,7 @@ public struct Quaternion {
 	}
 
 	public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-	public static Quaternion AngleAxis(float angle, Vector3 axis) {
+	internal static Quaternion AngleAxis(float angle, Vector3 axis) {
 		float h = angle * Mathf.Deg2Rad / 2, s = (float)Math.Sin(h);
 		Vector3 n = axis.normalized;
 		return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
@@ -198,8 +196,6 @@ public struct Color {
 	public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public Color(float r, float g, float b) : this(r, g, b, 1) { }
 	public static Color white { get { return new Color(1, 1, 1, 1); } }
-	public static Color black { get { return new Color(0, 0, 0, 1); } }
-	public static Color clear { get { return new Color(0, 0, 0, 0); } }
 	public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
 	public static Color Lerp(Color x, Color y, float t) {
 		t = Mathf.Clamp01(t);
@@ -219,7 +215,6 @@ public struct Rect {
 public struct Bounds {
 	public Vector3 center, extents;
 	public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-	public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
 	public Vector3 min { get { return center - extents; } }
 	public Vector3 max { get { return center + extents; } }
 }
