@@ -224,6 +224,7 @@ public class StoryTests : Scene {
 		Level();
 		PopBoardHelpTrigger help = Zone<PopBoardHelpTrigger>();
 		help.replayName = "jump";
+		Engine.Tap("Ice");
 		Engine.Step();
 		Touch(help, "OnTriggerEnter");
 		Assert.Empty(Boards());
