@@ -272,7 +272,7 @@ public class Stats : MonoBehaviour {
                 // Drops the last four characters, expected to be a dot plus a three-letter
                 // extension, and adds .gho, so "level1.dat" becomes "level1.gho". Shorter names
                 // throw and are caught below.
-                string ghostPath = Application.dataPath + "/replays/" + ghostFileName.Substring(0, ghostFileName.Length - 4) + "." + "gho";
+                string ghostPath = Application.dataPath + "/replays/" + ghostFileName.Substring(0, ghostFileName.Length - 4).ToLower() + "." + "gho";
                 Debug.Log("saving ghost to: " + ghostPath);
 
                 System.IO.FileStream File;

@@ -14,7 +14,6 @@ namespace ManagedSteam {
 		event Action<LeaderboardScoresDownloaded, bool> LeaderboardScoresDownloaded;
 		bool RequestCurrentStats();
 		bool SetAchievement(string name);
-		bool GetAchievement(string name, out bool achieved);
 		bool StoreStats();
 		bool GetStat(string name, out int value);
 		bool GetStat(string name, out float value);

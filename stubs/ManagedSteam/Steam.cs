@@ -9,7 +9,7 @@ using ManagedSteam.CallbackStructures;
 
 namespace ManagedSteam {
 	public sealed class Steam : IStats, IUser, IFriends, IUtils, ICloud {
-		class Entry { public ulong user; public int score; public long order; public int[] details; public ulong ugc; }
+		class Entry { public ulong user; public int score; public long order; public int[] details; public ulong ugc; public int told; } // told: the rank last reported to its player
 		class Board { public string name; public List<Entry> entries = new List<Entry>(); }
 		class Ugc { public ulong id; public string name; public byte[] data; public int got = -1; }
 
@@ -60,10 +60,13 @@ namespace ManagedSteam {
 				u.got = Math.Min(u.data.Length, u.got + (u.data.Length + 1) / 2);
 				if (u.got < u.data.Length) continue;
 				downloads.Remove(u);
-				CloudDownloadUGCResult r = new CloudDownloadUGCResult { Result = Result.OK, Handle = new UGCHandle { AsUInt64 = u.id }, Size = u.data.Length, FileName = u.name };
+				CloudDownloadUGCResult r = new CloudDownloadUGCResult { Handle = new UGCHandle { AsUInt64 = u.id }, Size = u.data.Length, FileName = u.name };
 				now.Add(() => { if (CloudDownloadUGCResult != null) CloudDownloadUGCResult(r, false); });
 			}
-			foreach (Action a in now) a();
+			// A handler that throws stops this pump; the results after it are raised at the next one.
+			try {
+				while (now.Count > 0) { Action a = now[0]; now.RemoveAt(0); a(); }
+			} finally { queue.InsertRange(0, now); }
 		}
 
 		// stats and achievements
@@ -76,16 +79,11 @@ namespace ManagedSteam {
 			if (achieved.Add(name)) unstored.Add(name);
 			return true;
 		}
-		public bool GetAchievement(string name, out bool achieved) {
-			achieved = this.achieved.Contains(name);
-			return true;
-		}
 		public bool StoreStats() {
 			UserStatsStored s = new UserStatsStored { GameID = AppID, Result = Result.OK };
 			queue.Add(() => { if (UserStatsStored != null) UserStatsStored(s); });
 			foreach (string name in unstored) {
-				UserAchievementStored a = new UserAchievementStored { GameID = AppID, AchievementName = name };
-				queue.Add(() => { if (UserAchievementStored != null) UserAchievementStored(a); });
+				queue.Add(() => { if (UserAchievementStored != null) UserAchievementStored(new UserAchievementStored()); });
 			}
 			unstored.Clear();
 			return true;
@@ -116,14 +114,14 @@ namespace ManagedSteam {
 		public string GetLeaderboardName(LeaderboardHandle board) { Board b = BoardOf(board); return b == null ? "" : b.name; }
 
 		public void UploadLeaderboardScore(LeaderboardHandle board, LeaderboardUploadScoreMethod method, int score, int[] details) {
-			LeaderboardScoreUploaded r = new LeaderboardScoreUploaded { Leaderboard = board, Score = score };
+			LeaderboardScoreUploaded r = new LeaderboardScoreUploaded { Score = score };
 			Board b = BoardOf(board);
 			if (b != null) {
 				r.Success = true;
-				r.RankPrevious = Rank(b, Me);
 				Entry old = b.entries.Find(e => e.user == Me);
-				if (old == null || method == LeaderboardUploadScoreMethod.ForceUpdate || score < old.score) { Place(b, Me, score, details); r.ScoreChanged = true; }
-				r.RankNew = Rank(b, Me);
+				r.RankPrevious = old == null ? 0 : old.told; // others may have passed it since
+				if (old == null || score < old.score) Place(b, Me, score, details);
+				r.RankNew = b.entries.Find(e => e.user == Me).told = Rank(b, Me);
 			}
 			queue.Add(() => { if (LeaderboardScoreUploaded != null) LeaderboardScoreUploaded(r, false); });
 		}
@@ -139,12 +137,12 @@ namespace ManagedSteam {
 				if (request != LeaderboardDataRequest.GlobalAroundUser || from > 0) {
 					for (int i = Math.Max(1, from + rangeStart); i <= Math.Min(pool.Count, from + rangeEnd); i++) {
 						Entry e = pool[i - 1];
-						list.Add(new LeaderboardEntry { User = new SteamID { AsUInt64 = e.user }, GlobalRank = b.entries.IndexOf(e) + 1, Score = e.score, Handle = new UGCHandle { AsUInt64 = e.ugc }, details = e.details });
+						list.Add(new LeaderboardEntry { User = new SteamID { AsUInt64 = e.user }, Score = e.score, Handle = new UGCHandle { AsUInt64 = e.ugc }, details = e.details });
 					}
 				}
 			}
 			downloaded.Add(list.ToArray());
-			LeaderboardScoresDownloaded r = new LeaderboardScoresDownloaded { Leaderboard = board, Entries = new LeaderboardEntriesHandle { AsUInt64 = (ulong)downloaded.Count }, EntryCount = list.Count };
+			LeaderboardScoresDownloaded r = new LeaderboardScoresDownloaded { Leaderboard = board, Entries = new LeaderboardEntriesHandle { AsUInt64 = (ulong)downloaded.Count } };
 			queue.Add(() => { if (LeaderboardScoresDownloaded != null) LeaderboardScoresDownloaded(r, false); });
 		}
 
@@ -187,8 +185,8 @@ namespace ManagedSteam {
 		}
 		public void Share(string fileName) {
 			byte[] data;
-			CloudFileShareResult r = new CloudFileShareResult { Result = Result.Fail };
-			if (files.TryGetValue(fileName, out data)) r = new CloudFileShareResult { Result = Result.OK, Handle = new UGCHandle { AsUInt64 = Publish(fileName, data) } };
+			CloudFileShareResult r = new CloudFileShareResult(); // handle 0: no such file
+			if (files.TryGetValue(fileName, out data)) r.Handle = new UGCHandle { AsUInt64 = Publish(fileName, data) };
 			queue.Add(() => { if (CloudFileShareResult != null) CloudFileShareResult(r, false); });
 		}
 		public void UGCDownload(UGCHandle file, uint priority) {
@@ -198,7 +196,7 @@ namespace ManagedSteam {
 				if (!downloads.Contains(u)) downloads.Add(u);
 				return;
 			}
-			CloudDownloadUGCResult r = new CloudDownloadUGCResult { Result = Result.Fail, Handle = file, FileName = "" };
+			CloudDownloadUGCResult r = new CloudDownloadUGCResult { Handle = file, FileName = "" }; // size 0: nothing to download
 			queue.Add(() => { if (CloudDownloadUGCResult != null) CloudDownloadUGCResult(r, false); });
 		}
 		public int UGCRead(UGCHandle file, byte[] data, uint offset) {
@@ -224,7 +222,9 @@ namespace ManagedSteam {
 			if (friend) friendIds.Add(user);
 			Board b = BoardOf(Handle(board));
 			Place(b, user, score, null);
-			if (ghostFile != null) b.entries.Find(e => e.user == user).ugc = Publish(ghostFileName, (byte[])ghostFile.Clone());
+			Entry entry = b.entries.Find(e => e.user == user);
+			entry.told = Rank(b, user);
+			if (ghostFile != null) entry.ugc = Publish(ghostFileName, (byte[])ghostFile.Clone());
 		}
 	}
 }

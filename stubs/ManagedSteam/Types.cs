@@ -9,13 +9,12 @@ namespace ManagedSteam.SteamTypes {
 		public ulong AsUInt64 { get; internal set; }
 		public override string ToString() { return AsUInt64.ToString(); }
 	}
-	public enum Result { OK = 1, Fail = 2 }
-	public enum LeaderboardUploadScoreMethod { KeepBest, ForceUpdate }
+	public enum Result { OK = 1 }
+	public enum LeaderboardUploadScoreMethod { KeepBest }
 	public enum LeaderboardDataRequest { Global, GlobalAroundUser, Friends }
 
 	public struct LeaderboardEntry {
 		public SteamID User;
-		public int GlobalRank;
 		public int Score;
 		public UGCHandle Handle;
 		internal int[] details;
@@ -32,24 +31,20 @@ namespace ManagedSteam.CallbackStructures {
 
 	public struct UserStatsReceived { public ulong GameID; public Result Result; }
 	public struct UserStatsStored { public ulong GameID; public Result Result; }
-	public struct UserAchievementStored { public ulong GameID; public string AchievementName; }
+	public struct UserAchievementStored { }
 	public struct LeaderboardFindResult { public LeaderboardHandle Leaderboard; }
 	public struct LeaderboardScoreUploaded {
 		public bool Success;
-		public LeaderboardHandle Leaderboard;
 		public int Score;
-		public bool ScoreChanged;
 		public int RankNew;     // 0: not placed
 		public int RankPrevious; // 0: no earlier entry
 	}
 	public struct LeaderboardScoresDownloaded {
 		public LeaderboardHandle Leaderboard;
 		public LeaderboardEntriesHandle Entries;
-		public int EntryCount;
 	}
-	public struct CloudFileShareResult { public Result Result; public UGCHandle Handle; }
+	public struct CloudFileShareResult { public UGCHandle Handle; }
 	public struct CloudDownloadUGCResult {
-		public Result Result;
 		public UGCHandle Handle;
 		public int Size;
 		public string FileName;
