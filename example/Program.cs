@@ -1,5 +1,6 @@
 // The start: a console host that plays the part of the Unity player. It builds a scene, runs the frame loop and takes typed input,
-// a line a frame: key or button names to press (several joined by '+'), Axis=value to hold an axis, type:TEXT, click:LABEL, wait SECONDS.
+// a line a frame: key or button names to press (several joined by '+'), Axis=value to hold an axis, type:TEXT, click:LABEL, wait SECONDS,
+// entry:BOARD,NAME,SCORE[,friend] to put another player's time (ms) on a Steam board.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,6 +27,7 @@ public static class Program {
 			}
 			if (line.StartsWith("type:")) Engine.Type(line.Substring(5));
 			else if (line.StartsWith("click:")) Engine.Click(line.Substring(6));
+			else if (line.StartsWith("entry:")) { string[] e = line.Substring(6).Split(','); ManagedSteam.SteamHost.AddEntry(e[0], e[1], int.Parse(e[2]), e.Length > 3, null, null); }
 			else if (line.Contains("=")) Engine.SetAxis(line.Split('=')[0], float.Parse(line.Split('=')[1], CultureInfo.InvariantCulture));
 			else foreach (string key in line.Split('+')) if (key != "") Engine.Tap(key);
 			Frame();
