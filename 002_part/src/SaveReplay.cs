@@ -253,7 +253,7 @@ public class SaveReplay : MonoBehaviour {
 
 					if (savedReplayTransform.Length!=0 && savedReplayTransform.Length > timeCounter+1){
 
-						if (fixedCounter%2!=0){
+						if (fixedCounter%2==0){
 							currentVector3 = new Vector3(savedReplayTransform[timeCounter].x, savedReplayTransform[timeCounter].y, ZOffset);
 						
 						} else {
@@ -313,7 +313,6 @@ public class SaveReplay : MonoBehaviour {
 					}
 
 				}
-			}
 			
 			
 			//Playing back ghost
@@ -323,7 +322,7 @@ public class SaveReplay : MonoBehaviour {
 
 					if (savedGhostTransform.Length!=0 && savedGhostTransform.Length > timeCounter+1){
 
-						if (fixedCounter%2!=0){
+						if (fixedCounter%2==0){
 							currentVector3 = new Vector3(savedGhostTransform[timeCounter].x, savedGhostTransform[timeCounter].y, ZOffset);
 							
 						} else {
@@ -441,6 +440,7 @@ public class SaveReplay : MonoBehaviour {
             hintTimer++;
         }
 	}
+}
 
 
 	public void Save(bool upload){
