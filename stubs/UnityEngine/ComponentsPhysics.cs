@@ -103,6 +103,5 @@ namespace UnityEngine {
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
 			if (ignore) ignored.Add(Pair(layer1, layer2)); else ignored.Remove(Pair(layer1, layer2));
 		}
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains(Pair(layer1, layer2)); }
 	}
 }

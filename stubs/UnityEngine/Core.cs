@@ -94,7 +94,6 @@ namespace UnityEngine {
 			for (int i = 0; i < found.Count; i++) a.SetValue(found[i], i);
 			return (Object[])a;
 		}
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -124,7 +123,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return this; } }
 		public bool activeInHierarchy { get { Transform p = transform.parent; return activeSelf && (p == null || p.gameObject.activeInHierarchy); } }
 		public bool active { get { return activeInHierarchy; } set { activeSelf = value; } }
-		public void SetActive(bool value) { activeSelf = value; }
 		public void SetActiveRecursively(bool state) { foreach (Transform t in transform.GetComponentsInChildren<Transform>(true)) t.gameObject.activeSelf = state; }
 
 		internal Component AddRaw(Type type) {
@@ -244,7 +242,6 @@ namespace UnityEngine {
 			return Engine.StartRoutine(this, (IEnumerator)m.Invoke(this, args), methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.routines.RemoveAll(r => r.owner == this && r.name == methodName); }
-		public void StopAllCoroutines() { Engine.routines.RemoveAll(r => r.owner == this); }
 	}
 
 	public class Transform : Component, IEnumerable {

@@ -17,7 +17,7 @@ namespace UnityEngine {
 		static int order, building;
 		static string pendingLevel;
 		static float fixedAccumulator;
-		public static List<string> levels = new List<string>();
+		internal static List<string> levels = new List<string>();
 		public static List<string> log = new List<string>();
 		public static List<string> labels = new List<string>();
 		public static bool quit;
@@ -48,7 +48,6 @@ namespace UnityEngine {
 			objects.RemoveAll(g => g.destroyed || g.prefab);
 			routines.RemoveAll(r => !r.owner);
 			Application.loadedLevelName = level;
-			Application.loadedLevel = levels.IndexOf(level);
 			Action builder;
 			if (builders.TryGetValue(level, out builder)) Build(builder);
 		}
@@ -203,9 +202,9 @@ namespace UnityEngine {
 
 	// Makes no request: the game's score server is not rebuilt.
 	public class WWW : YieldInstruction {
-		public string url, text = "", error = "No network: requests are not made here";
+		public string text = "", error = "No network: requests are not made here";
 		public bool isDone = true;
-		public WWW(string url) { this.url = url; }
+		public WWW(string url) { }
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
 	}
 
@@ -250,7 +249,6 @@ namespace UnityEngine {
 		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(Name(key)); }
 		public static bool GetButton(string buttonName) { return GetKey(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return GetKeyDown(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return GetKeyUp(buttonName); }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 	}
 
@@ -272,7 +270,6 @@ namespace UnityEngine {
 
 	public static class Application {
 		public static string loadedLevelName = "";
-		public static int loadedLevel;
 		public static string dataPath = ".";
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static void LoadLevel(int index) { Engine.RequestLevel(Engine.levels[index]); }
