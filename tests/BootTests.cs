@@ -12,7 +12,6 @@ public class BootTests : Scene {
 
 	[Fact]
 	public void BootRunsThroughBrandingAndThePreloaderToTheMenu() {
-		MainScript.firstStart = MainScript.steam = true; // as the program starts; earlier tests may change them
 		Load("Boot");
 		Wait(0.46f);
 		Assert.Equal("Boot", Level);
@@ -171,13 +170,11 @@ public class BootTests : Scene {
 	[Fact]
 	public void NoMusicPlaysWithMusicOff() {
 		MainScript.music = false;
-		try {
-			Assert.False(MenuMusic().audio.isPlaying);
-			Engine.LoadLevel("cave");
-			AudioSource audio = LevelMusic().audio;
-			Wait(3f);
-			Assert.False(audio.isPlaying);
-		} finally { MainScript.music = true; }
+		Assert.False(MenuMusic().audio.isPlaying);
+		Engine.LoadLevel("cave");
+		AudioSource audio = LevelMusic().audio;
+		Wait(3f);
+		Assert.False(audio.isPlaying);
 	}
 
 	[Fact]
@@ -210,17 +207,15 @@ public class BootTests : Scene {
 		go.SendMessage("WaterSplash"); // not while the crash plays
 		Wait(1.1f);
 		Assert.False(audio.isPlaying);
-		try {
-			Element.state = "fire";
-			go.SendMessage("GameOverExpl");
-			Wait(1f);
-			Assert.True(audio.isPlaying);
-			audio.Stop();
-			Element.state = "air";
-			go.SendMessage("GameOverExpl"); // the pop
-			Wait(0.6f);
-			Assert.False(audio.isPlaying);
-		} finally { Element.state = "air"; }
+		Element.state = "fire";
+		go.SendMessage("GameOverExpl");
+		Wait(1f);
+		Assert.True(audio.isPlaying);
+		audio.Stop();
+		Element.state = "air";
+		go.SendMessage("GameOverExpl"); // the pop
+		Wait(0.6f);
+		Assert.False(audio.isPlaying);
 		List<float> pitches = Enumerable.Range(0, 100).Select(i => { go.SendMessage("RockCrash"); return audio.pitch; }).ToList();
 		Assert.InRange(pitches.Min(), 0.75f, 0.8f);
 		Assert.InRange(pitches.Max(), 1.2f, 1.25f);

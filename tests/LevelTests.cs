@@ -6,12 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // Playing a level (issue 7): the example's play levels, driven by keys, axes and buttons, with the touches the host delivers.
-public class LevelTests : Scene, System.IDisposable {
-	public LevelTests() {
-		MainScript.raceMode = MainScript.noChange = Element.helpWanted = false;
-		MainScript.joystickResetH = MainScript.joystickResetV = MainScript.steam = MainScript.music = true;
-	}
-	public void Dispose() { MainScript.raceMode = false; }
+public class LevelTests : Scene {
 	static GameObject El { get { return Find("Element"); } }
 	static Element Player { get { return El.GetComponent<Element>(); } }
 	static Rigidbody Body { get { return El.rigidbody; } }

@@ -11,10 +11,6 @@ public class MenuTests : Scene, IDisposable {
 	readonly string cwd = Directory.GetCurrentDirectory();
 
 	public MenuTests() {
-		// The scripts' statics outlive scenes as in one run of the game: each test starts the game afresh.
-		MainScript.firstStart = MainScript.steam = MainScript.music = true;
-		MainScript.raceMode = MainScript.showCredits = Steamworks.console = false;
-		MainScript.playerName = MainScript.menuMode = EasySave.windowsDataPath = "";
 		Directory.SetCurrentDirectory(Application.dataPath); // the offline player list is saved in the current folder
 	}
 	public void Dispose() { Directory.SetCurrentDirectory(cwd); }

@@ -7,7 +7,6 @@ using Xunit;
 
 // Replays, ghosts and hints (issue 8): SaveReplay on the player of the example's play levels.
 public class ReplayTests : Scene {
-	public ReplayTests() { MainScript.raceMode = false; }
 	static GameObject El { get { return Find("Element"); } }
 	static string Dat { get { return Application.dataPath + "/replays/S1L1.dat"; } }
 	static ReplayData Read(string path) { using (Stream s = File.OpenRead(path)) return (ReplayData)new BinaryFormatter().Deserialize(s); }

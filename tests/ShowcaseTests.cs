@@ -4,8 +4,6 @@ using Xunit;
 
 // 001_part: the character showcase's buttons and the shooter's jobs, from the example's Characters and Shooter scenes.
 public class ShowcaseTests : Scene {
-	public ShowcaseTests() { Character_Script.score = 0; }
-
 	static void Click(string label) { Engine.Click(label); Engine.Step(); Engine.Step(); }
 	static bool Near(Vector3 a, Vector3 b) { return (a - b).magnitude < 0.01f; }
 	static bool Shown(string character, string weapon) { return Find(character).GetComponentsInChildren<Renderer>().First(r => r.name == weapon).enabled; }

@@ -109,7 +109,6 @@ public class StoryTests : Scene {
 		Engine.Tap("escape");
 		Engine.Step();
 		Assert.Equal("MainMenu", Application.loadedLevelName);
-		MainScript.playerName = "";
 	}
 
 	[Fact]
@@ -239,7 +238,6 @@ public class StoryTests : Scene {
 		Assert.True(Find("SpriteBody").renderer.enabled);
 		Assert.Contains("Loading Hint", Engine.log);
 		Assert.Equal(new Vector3(5, 6), new Vector3(Find("Replay").transform.position.x, Find("Replay").transform.position.y));
-		Element.helpWanted = false;
 	}
 
 	[Fact]
