@@ -1,6 +1,7 @@
 // The start: a console host that plays the part of the Unity player. It builds a scene, runs the frame loop and takes typed input,
 // a line a frame: key or button names to press (several joined by '+'), Axis=value to hold an axis, type:TEXT, click:LABEL, wait SECONDS,
-// entry:BOARD,NAME,SCORE[,friend] to put another player's time (ms) on a Steam board.
+// entry:BOARD,NAME,SCORE[,friend] to put another player's time (ms) on a Steam board, touch:NAME[,OTHER] and leave:NAME[,OTHER]
+// to start and end a contact of OTHER (the Player when left out) with NAME, mouse:NAME to move the pointer onto NAME and click it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +29,13 @@ public static class Program {
 			if (line.StartsWith("type:")) Engine.Type(line.Substring(5));
 			else if (line.StartsWith("click:")) Engine.Click(line.Substring(6));
 			else if (line.StartsWith("entry:")) { string[] e = line.Substring(6).Split(','); ManagedSteam.SteamHost.AddEntry(e[0], e[1], int.Parse(e[2]), e.Length > 3, null, null); }
+			else if (line.StartsWith("touch:") || line.StartsWith("leave:")) {
+				string[] names = line.Substring(6).Split(',');
+				GameObject go = GameObject.Find(names[0]), other = names.Length > 1 ? GameObject.Find(names[1]) : GameObject.FindWithTag("Player");
+				if (go == null || other == null) Console.WriteLine("no object " + (go == null ? names[0] : names.Length > 1 ? names[1] : "tagged Player"));
+				else if (line.StartsWith("touch:")) Engine.Touch(go, other); else Engine.Leave(go, other);
+			}
+			else if (line.StartsWith("mouse:")) { GameObject go = GameObject.Find(line.Substring(6)); if (go == null) Console.WriteLine("no object " + line.Substring(6)); else Engine.Mouse(go); }
 			else if (line.Contains("=")) Engine.SetAxis(line.Split('=')[0], float.Parse(line.Split('=')[1], CultureInfo.InvariantCulture));
 			else foreach (string key in line.Split('+')) if (key != "") Engine.Tap(key);
 			Frame();

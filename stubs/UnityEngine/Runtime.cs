@@ -18,13 +18,15 @@ namespace UnityEngine {
 		static string pendingLevel;
 		static float fixedAccumulator;
 		internal static List<string> levels = new List<string>();
+		static List<KeyValuePair<GameObject, GameObject>> contacts = new List<KeyValuePair<GameObject, GameObject>>();
+		static GameObject hovered;
 		public static List<string> log = new List<string>();
 		public static List<string> labels = new List<string>();
 		public static bool quit;
 		public static Action<string> onLog = Console.WriteLine;
 
 		public static void Reset() {
-			objects.Clear(); destroyQueue.Clear(); routines.Clear(); loads.Clear(); resources.Clear(); builders.Clear(); levels.Clear(); log.Clear(); labels.Clear();
+			objects.Clear(); contacts.Clear(); hovered = null; destroyQueue.Clear(); routines.Clear(); loads.Clear(); resources.Clear(); builders.Clear(); levels.Clear(); log.Clear(); labels.Clear();
 			quit = false; pendingLevel = null; fixedAccumulator = 0; building = 0;
 			Time.Reset(); Input.Reset(); GUI.clicks.Clear(); GUI.pending.Clear(); PlayerPrefs.DeleteAll(); Application.loadedLevelName = "";
 			Random.seed = 0; Screen.Reset(); QualitySettings.Reset(); Physics.Reset(); AudioListener.ResetVolume();
@@ -62,6 +64,8 @@ namespace UnityEngine {
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-5f) {
 				fixedAccumulator -= Time.fixedDeltaTime;
 				Run("FixedUpdate");
+				contacts.RemoveAll(c => !c.Key || !c.Value || !c.Key.activeInHierarchy || !c.Value.activeInHierarchy);
+				foreach (KeyValuePair<GameObject, GameObject> c in contacts.ToList()) Contact(c.Key, c.Value, "Stay");
 				ResumeRoutines(r => r.wait is WaitForFixedUpdate);
 			}
 			Run("Update");
@@ -86,6 +90,25 @@ namespace UnityEngine {
 		public static void Click(string label) { GUI.pending.Add(label); }
 		// Delivers a physics or mouse message (OnTriggerEnter, OnCollisionEnter, OnMouseDown ...) as the physics engine would.
 		public static void Deliver(GameObject to, string message, object arg) { to.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver); }
+
+		// Physics as the host plays it: other comes into contact with go (Enter now, Stay at each fixed step) until Leave (Exit).
+		// Both get OnTrigger* with the other's collider when either collider is a trigger, else OnCollision* naming the other.
+		public static void Touch(GameObject go, GameObject other) { contacts.Add(new KeyValuePair<GameObject, GameObject>(go, other)); Contact(go, other, "Enter"); }
+		public static void Leave(GameObject go, GameObject other) {
+			if (contacts.RemoveAll(c => c.Key == go && c.Value == other) > 0 && go && other) Contact(go, other, "Exit");
+		}
+		static void Contact(GameObject a, GameObject b, string phase) {
+			bool trigger = (a.collider && a.collider.isTrigger) || (b.collider && b.collider.isTrigger);
+			Deliver(a, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)b.collider : new Collision { collider = b.collider });
+			Deliver(b, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)a.collider : new Collision { collider = a.collider });
+		}
+		// The pointer moves onto go and clicks it.
+		public static void Mouse(GameObject go) {
+			if (hovered && hovered != go) Deliver(hovered, "OnMouseExit", null);
+			if (hovered != go) Deliver(go, "OnMouseEnter", null);
+			hovered = go;
+			Deliver(go, "OnMouseDown", null);
+		}
 
 		internal static int NextOrder() { return order++; }
 		internal static IEnumerable<GameObject> Live() { return objects.Where(g => !g.destroyed && !g.prefab); }
