@@ -163,5 +163,7 @@ public static partial class Scenes {
 		TouchTarget("Debris", "destroy", 60, 0, false);
 		if (!tutorial) for (int id = 1; id <= 2; id++) Add<BigEnergy>(TouchTarget("LostSpark" + id, "lostsoul", 70 + id * 5, 6)).sparkID = id;
 		if (level == "S4L4") Add<AudioSource>(Obj("Shaker")).playOnAwake = false;
+		LevelScripts(level, el, cam);
+		LevelZones(level, el, cam);
 	}
 }
