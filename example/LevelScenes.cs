@@ -65,6 +65,7 @@ public static partial class Scenes {
 			Add<AudioSource>(mm);
 			MainMusic music = Add<MainMusic>(mm);
 			music.trackList = new[] { new AudioClip { length = 120f } };
+			music.trackNames = new[] { "Track 1" };
 			music.musicLevelNames = raceLevels;
 		}
 		GameObject bar = Obj("Music", cam.transform);

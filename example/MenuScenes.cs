@@ -57,6 +57,7 @@ public static partial class Scenes {
 		MainMusic music = Add<MainMusic>(m.mainMusicGO);
 		music.mainMusic = new AudioClip { length = 120f };
 		music.trackList = new[] { new AudioClip { length = 120f }, new AudioClip { length = 120f }, new AudioClip { length = 120f } };
+		music.trackNames = new[] { "Track 1", "Track 2", "Track 3" };
 		music.musicLevelNames = raceLevels;
 
 		m.blackFont = new Font { name = "black" }; m.colorFont = new Font { name = "color" };

@@ -133,6 +133,7 @@ public class BootTests : Scene {
 			music = Scenes.Add<MainMusic>(go);
 			music.mainMusic = Clip(60);
 			music.trackList = new[] { Clip(1.5f), Clip(1.5f), Clip(1.5f) };
+			music.trackNames = new[] { "one", "two", "three" };
 			music.musicLevelNames = new[] { "cave" };
 		});
 		return music;
@@ -147,6 +148,7 @@ public class BootTests : Scene {
 		Engine.Step();
 		Assert.Equal(0, PlayerPrefs.GetInt("lastTrack"));
 		Assert.Same(music.trackList[0], audio.clip);
+		Assert.Equal("one", Find("MusicTM").GetComponent<TextMesh>().text);
 		Assert.True(audio.isPlaying && !audio.loop);
 		Wait(2.4f); // ended at 1.5 s; the check at 2 s only counts
 		Assert.False(audio.isPlaying);

@@ -133,6 +133,9 @@ public class LevelTests : Scene {
 		Assert.Equal("stone", Element.state);
 		Near(100, Energy());
 		Assert.Null(Find("Debris"));
+		Axis("Vertical", -1); Axis("Horizontal", 1); Key("r"); Wait(2.1f); // lost as ice with the energy two switches left
+		Assert.Equal("stone", Element.state);
+		Near(100, Energy());
 	}
 
 	[Fact]
@@ -202,6 +205,9 @@ public class LevelTests : Scene {
 		Key("left"); Assert.Equal(2, Player.selectedButton);
 		Key("right"); Key("return"); Wait(0.2f);
 		Assert.Equal(1.2f, Time.timeScale);
+		MainScript.music = false; // a resume starts the music only when it is on
+		Key("escape"); Key("return"); Wait(0.2f);
+		Assert.False(Find("MainMusic").audio.isPlaying);
 		Element first = Player;
 		Key("escape"); Key("right"); Key("return"); Wait(0.5f);
 		Assert.NotSame(first, Player);

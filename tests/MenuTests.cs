@@ -216,6 +216,7 @@ public class MenuTests : Scene, IDisposable {
 
 	[Fact]
 	public void OptionsToggleGhostsMusicAndEasyModeThenReturn() {
+		Load("MainMenu"); // back in the menu after a level: the kept music is the one the entries change
 		MainMenu m = OpenOptions();
 		Assert.Equal(22, Selected(m));
 		Key("up"); Key("return");
@@ -225,6 +226,8 @@ public class MenuTests : Scene, IDisposable {
 		Assert.False(Find("MainMusic").audio.isPlaying);
 		Key("left");
 		Assert.True(Find("MainMusic").audio.isPlaying);
+		Engine.Mouse(Find("MusicButton"));
+		Assert.False(Find("MainMusic").audio.isPlaying);
 		Key("up"); Key("right");
 		Assert.Equal("DISABLED", m.ghostValueTM.text);
 		Assert.Equal(1, PlayerPrefs.GetInt("noghosts"));

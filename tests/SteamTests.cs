@@ -137,6 +137,11 @@ public class SteamTests : Scene {
 		Assert.Equal("No ghost available", Text("DetailsGhostTime"));
 		Assert.Equal("RACE!", m.raceTM.text);
 		Assert.False(File.Exists(Ghost()));
+		SteamHost.AddEntry("S1L1", "Bob", 9000, false, Run, "S1L1.stm");
+		SteamHost.AddEntry("S1L1", Me, 20000, false, null, null);
+		Engine.Tap("escape"); Wait(1);
+		Engine.Deliver(Find("S1L1"), "OnMouseDown", null); Wait(0.4f);
+		Assert.Equal("by: Bob", Text("DetailsGhostName")); // a new search starts over, then asks two places up
 	}
 
 	[Fact]

@@ -1495,6 +1495,7 @@ public class Element : MonoBehaviour
 		spriteBody.renderer.enabled = true;
 		spriteEyes.renderer.enabled = true;
 		
+		energy = 100;
 		if(levelName == "AIR")
 			SwitchTo("air");
 		else if(levelName == "ICE" || levelName == "STONE")
@@ -2223,7 +2224,7 @@ public class Element : MonoBehaviour
 			yield return 0;
 		}
 		
-		if(GameObject.Find("MainMusic") != null)
+		if(GameObject.Find("MainMusic") != null && MainScript.music)
 			GameObject.Find("MainMusic").SendMessage("StartMusic");
 		
 		Time.timeScale = 1.2f;

@@ -122,6 +122,7 @@ public class MainMenu : MonoBehaviour
 		else
 		{
 			Destroy(mainMusicGO);
+			mainMusicGO = GameObject.FindGameObjectWithTag("mainmusic");
 			GameObject.FindGameObjectWithTag("mainmusic").SendMessage("Start");
 		}
 		

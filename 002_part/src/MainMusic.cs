@@ -36,6 +36,7 @@ public class MainMusic : MonoBehaviour
 				//MAIN CAMERA GUI
 				GameObject MusicTM = GameObject.Find("MusicTM");
 				TextMesh musicTM = MusicTM.GetComponent<TextMesh>();
+				musicTM.text = trackNames[lastTrack];
 				//END
 				audio.clip = trackList[lastTrack];
 				PlayerPrefs.SetInt("lastTrack",lastTrack);

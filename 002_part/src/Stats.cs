@@ -154,6 +154,7 @@ public class Stats : MonoBehaviour {
     /// </summary>
     public void GetGhost(LeaderboardHandle myHandle) {
         ghostLeaderBoard = myHandle;
+        ghostAttempt = 1;
         stats.DownloadLeaderboardEntries(myHandle, LeaderboardDataRequest.GlobalAroundUser,-1,1);
     }
 
