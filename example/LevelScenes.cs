@@ -37,6 +37,7 @@ public static partial class Scenes {
 		Add<BoxCollider>(go).isTrigger = trigger;
 		return go;
 	}
+	static bool Shows(GameObject go, GameObject texture) { return go.transform.position.x > -1000 && texture.renderer.enabled; }
 	static GameObject Drawn(string name, Transform parent, string tag = null) { GameObject go = Obj(name, parent, tag); Add<MeshRenderer>(go); return go; }
 
 	static void BuildLevel(string level, string next, bool tutorial) {
@@ -50,6 +51,7 @@ public static partial class Scenes {
 		cam.camera.orthographic = true;
 		Add<SunShafts>(cam);
 		Add<MotionBlur>(cam);
+		Add<FlashEffect>(cam);
 		CameraMovement move = Add<CameraMovement>(cam);
 		move.pLayer = new GameObject[0];
 		move.pLayerRate = move.pLayerRateY = move.pLayerOffset = move.pLayerOffsetY = new float[0];
@@ -91,10 +93,11 @@ public static partial class Scenes {
 		e.stonePE = Add<ParticleEmitter>(Obj("StonePE"));
 		e.waterBreath = Add<ParticleSystem>(Obj("WaterBreath"));
 		e.elementLF = Obj("ElementLight");
+		Add<FlashEffect>(e.elementLF);
 		e.infoText = Add<GUIText>(Obj("InfoText"));
 		e.splashPE = PrefabObj("Splash"); e.airSplashPE = PrefabObj("AirSplash"); e.changePE = PrefabObj("ChangeRing"); e.changePEDark = PrefabObj("ChangeRingDark");
 		e.DustLPE = PrefabObj("DustL"); e.DustRPE = PrefabObj("DustR");
-		e.fireSplatGO = PrefabObj("FireSplat"); Add<Rigidbody>(e.fireSplatGO);
+		e.fireSplatGO = PrefabObj("FireSplat"); Add<Rigidbody>(e.fireSplatGO); Add<SplatEffect>(e.fireSplatGO);
 		e.waterParticle = PrefabObj("WaterParticle", "water"); Add<Rigidbody>(e.waterParticle);
 		e.extras = PrefabObj("Extras", "extras");
 		GameObject steamPE = AsResource("SteamPE", PrefabObj("SteamPE", "steam"));
@@ -114,6 +117,12 @@ public static partial class Scenes {
 		Drawn("Texture", ghost.transform);
 		TextPrefab("replayTM");
 		foreach (string tex in new[] { "air-grey", "stone-grey", "ice-grey", "fire-grey", "Air" }) Engine.Resource(tex, new Texture2D { name = tex });
+		// What the player sees: the element, its energy, place and speed; the replay and the ghost (with its name) while they show.
+		FieldInfo energy = typeof(Element).GetField("energy", BindingFlags.NonPublic | BindingFlags.Instance);
+		Add<View>(cam).show = () => "element " + Element.state + " | energy " + 10 * Mathf.Round((float)energy.GetValue(e) / 10)
+			+ " | at " + Round(el.transform.position, "xy") + " | velocity " + Round(el.rigidbody.velocity, "xy")
+			+ (Shows(replay.replayGO, replay.TextureGO) ? " | replay at " + Round(replay.replayGO.transform.position, "xy") : "")
+			+ (Shows(replay.ghostGO, replay.TextureGhostGO) ? " | ghost " + PlayerPrefs.GetString(level + "gtbname") + " at " + Round(replay.ghostGO.transform.position, "xy") : "");
 
 		// What Element.Start loads: the loading line, the timer, the FPS text, the frenzy lens, the advanced meshes, the circle materials.
 		GameObject loader = AsResource("loaderGOLevels", PrefabObj("loaderGOLevels"));
@@ -123,7 +132,7 @@ public static partial class Scenes {
 		AsResource("FrenzyLens", PrefabObj("FrenzyLens"));
 		AsResource("IceCubeMesh", PrefabObj("IceCubeMesh", "advancedmesh"));
 		AsResource("AirMesh", PrefabObj("AirMesh", "advancedmesh"));
-		AsResource("Fire", PrefabObj("Fire"));
+		Add<FireEffect>(AsResource("Fire", PrefabObj("Fire")));
 		AsResource("rock3D", PrefabObj("rock3D", "advancedmesh"));
 		foreach (string mat in new[] { "circleMeshMat", "circleMeshMatFlash", "circleMeshMatFat", "circleMeshMatSlo" }) Engine.Resource(mat, new Material { name = mat });
 

@@ -1,4 +1,5 @@
 // The platformer's main menu: the MainMenuScript object and every object, name, tag and field that MainMenu and its Buttons look up.
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes {
@@ -155,5 +156,7 @@ public static partial class Scenes {
 		m.loaderTM = Text("LoaderText", m.loaderGO.transform, "");
 		m.loadingTM = Text("LoadingText", m.loaderGO.transform, "");
 		m.loaderGO.SetActiveRecursively(false);
+		// What the player sees of the selection: the entry in the black font, else the race thumb holding the selection image.
+		Add<View>(cam).show = () => "selected " + (m.buttonsTM.FirstOrDefault(t => t.font == m.blackFont) ?? m.selectedImageGO.transform.parent.GetComponent<TextMesh>()).text;
 	}
 }

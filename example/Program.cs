@@ -1,7 +1,8 @@
 // The start: a console host that plays the part of the Unity player. It builds a scene, runs the frame loop and takes typed input,
 // a line a frame: key or button names to press (several joined by '+'), Axis=value to hold an axis, type:TEXT, click:LABEL, wait SECONDS,
-// entry:BOARD,NAME,SCORE[,friend] to put another player's time (ms) on a Steam board, touch:NAME[,OTHER] and leave:NAME[,OTHER]
-// to start and end a contact of OTHER (the Player when left out) with NAME, mouse:NAME to move the pointer onto NAME and click it.
+// entry:BOARD,NAME,SCORE[,friend][,RUN] to put another player's time (ms) on a Steam board (RUN: a saved run file, its ghost),
+// touch:NAME[,OTHER] and leave:NAME[,OTHER] to start and end a contact of OTHER (the Player when left out) with NAME,
+// mouse:NAME to move the pointer onto NAME and click it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,7 +29,11 @@ public static class Program {
 			}
 			if (line.StartsWith("type:")) Engine.Type(line.Substring(5));
 			else if (line.StartsWith("click:")) Engine.Click(line.Substring(6));
-			else if (line.StartsWith("entry:")) { string[] e = line.Substring(6).Split(','); ManagedSteam.SteamHost.AddEntry(e[0], e[1], int.Parse(e[2]), e.Length > 3, null, null); }
+			else if (line.StartsWith("entry:")) {
+				string[] e = line.Substring(6).Split(',');
+				string run = e.Skip(3).FirstOrDefault(f => f != "friend");
+				ManagedSteam.SteamHost.AddEntry(e[0], e[1], int.Parse(e[2]), e.Contains("friend"), run == null ? null : File.ReadAllBytes(run), e[0] + ".stm");
+			}
 			else if (line.StartsWith("touch:") || line.StartsWith("leave:")) {
 				string[] names = line.Substring(6).Split(',');
 				GameObject go = GameObject.Find(names[0]), other = names.Length > 1 ? GameObject.Find(names[1]) : GameObject.FindWithTag("Player");

@@ -73,10 +73,12 @@ public static partial class Scenes {
 		Add<Camera>(cam);
 		Add<SmoothFollow>(cam).target = player.transform;
 		cam.transform.position = new Vector3(0, 10, -15);
-		Add<rotate>(Obj("Turntable")).transform.position = new Vector3(-5, 0, 5);
+		Transform table = Add<rotate>(Obj("Turntable")).transform;
+		table.position = new Vector3(-5, 0, 5);
 		Add<View>(cam).show = () => "player " + string.Join(" ", Clips(player.animation)) + " at " + Round(player.transform.position) + " facing " + 45 * Mathf.Round(player.transform.eulerAngles.y / 45)
 			+ " | shown " + Shown(new[] { player }) + " | shots " + UnityEngine.Object.FindObjectsOfType(typeof(Projectile_Script)).Length
-			+ " | skeleton at " + Round(skeleton.transform.position) + " | ragdolls " + UnityEngine.Object.FindObjectsOfType(typeof(Skeleton_Ragdoll_Script)).Length;
+			+ " | skeleton at " + Round(skeleton.transform.position) + " | ragdolls " + UnityEngine.Object.FindObjectsOfType(typeof(Skeleton_Ragdoll_Script)).Length
+			+ " | camera at " + Round(cam.transform.position, "xyz") + " | turntable " + 45 * Mathf.Round(table.eulerAngles.y / 45) % 360;
 	}
 
 	// A bone path under the character (made where missing) holding a weapon mesh, 1.2 up and 0.3 ahead, at the right or left hand's side.
@@ -102,7 +104,7 @@ public static partial class Scenes {
 		return string.Join(" ", chars.SelectMany(c => c.GetComponentsInChildren<MeshRenderer>()).Where(r => r.enabled)
 			.GroupBy(r => r.name).Select(g => g.Key + (chars.Length > 1 ? " x" + g.Count() : "")));
 	}
-	static string Round(Vector3 v) { return "(" + Mathf.Round(v.x) + ", " + Mathf.Round(v.z) + ")"; }
+	static string Round(Vector3 v, string axes = "xz") { return "(" + string.Join(", ", axes.Select(a => Mathf.Round(a == 'x' ? v.x : a == 'y' ? v.y : v.z))) + ")"; }
 }
 
 // The host's view of a scene: a console line when what it describes changes (tests, which set no onLog, print nothing).

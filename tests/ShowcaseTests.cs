@@ -11,12 +11,7 @@ public class ShowcaseTests : Scene {
 	static string Weapons() { return string.Join(" ", Player.GetComponentsInChildren<Renderer>().Where(r => r.enabled).Select(r => r.name).OrderBy(n => n)); }
 	static Projectile_Script[] Shots() { return (Projectile_Script[])Object.FindObjectsOfType(typeof(Projectile_Script)); }
 	// Lets the first shot hit the skeleton: the collision delivered to both, the shot first.
-	static GameObject Hit(GameObject skeleton) {
-		GameObject shot = Shots()[0].gameObject;
-		Engine.Deliver(shot, "OnCollisionEnter", new Collision { collider = skeleton.collider });
-		Engine.Deliver(skeleton, "OnCollisionEnter", new Collision { collider = shot.collider });
-		return shot;
-	}
+	static GameObject Hit(GameObject skeleton) { GameObject shot = Shots()[0].gameObject; Engine.Touch(shot, skeleton); return shot; }
 
 	[Fact]
 	public void ShowcaseButtonsMoveTheCameraAndChooseClipsAndWeapons() {

@@ -168,7 +168,7 @@ namespace ManagedSteam {
 			if (friend.AsUInt64 == Me) return Environment.UserName;
 			return names.TryGetValue(friend.AsUInt64, out name) ? name : "";
 		}
-		public void ActivateGameOverlayToWebPage(string url) { overlayUrl = url; }
+		public void ActivateGameOverlayToWebPage(string url) { overlayUrl = url; UnityEngine.Debug.Log("Steam overlay opens " + url); }
 
 		// cloud and UGC
 		Ugc UgcOf(UGCHandle h) { return h.AsUInt64 > 0 && h.AsUInt64 <= (ulong)ugcs.Count ? ugcs[(int)h.AsUInt64 - 1] : null; }
