@@ -51,8 +51,9 @@ public static partial class Scenes {
 		Add<SunShafts>(cam);
 		Add<MotionBlur>(cam);
 		CameraMovement move = Add<CameraMovement>(cam);
-		move.pLayer = new GameObject[0];
-		move.pLayerRate = move.pLayerRateY = move.pLayerOffset = move.pLayerOffsetY = new float[0];
+		move.pLayer = new[] { Obj("Hills"), Obj("Clouds") };
+		move.pLayerRate = new[] { 0.5f, 0.8f }; move.pLayerRateY = new[] { 0.25f, 0.5f };
+		move.pLayerOffset = new[] { 1f, 0f }; move.pLayerOffsetY = new[] { 2f, 10f };
 		Add<Camera>(Obj("BackgroundCamera"));
 		GameObject audio = Obj("MainAudio");
 		Add<AudioSource>(audio).playOnAwake = false;

@@ -228,41 +228,32 @@ public class MechanicsTests : Scene {
 
 	[Fact]
 	public void LooksAreSet() {
-		EyesBlink eyes = null; BubbleReflection bubble = null; colourSett0r mood = null; zSorting z = null; RenderOrder order = null; Convex convex = null;
-		ExtraSphere sphere = null; GameObject spark = null; MovieScript movie = null, still = null; Material[] mats = null;
+		Load("S1L1"); Time.timeScale = 1;
+		GameObject spark = null; MovieScript movie = null, still = null;
 		Engine.Build(() => {
-			eyes = On<EyesBlink>("Eyes", 1, 1); eyes.gameObject.AddComponent<MeshRenderer>(); eyes.eyesTex = new Texture2D(); eyes.eyesTex_Blink = new Texture2D();
-			bubble = On<BubbleReflection>("Bubble"); bubble.gameObject.AddComponent<MeshRenderer>();
-			mood = On<colourSett0r>("Mood"); mood.rageSplines = new[] { On<RageSpline>("Hill0").gameObject, On<RageSpline>("Hill1").gameObject, On<RageSpline>("Hill2").gameObject };
-			mood.moodColor = new Color(0.1f, 0.2f, 0.3f); mood.secondaryColor = Color.white; mood.colorDifference = 0.1f;
-			z = On<zSorting>("ZSort"); z.rageSplineMaterial = new Material(); z.zRageSplineGroup = new[] { At("Back"), At("Front") };
-			foreach (GameObject g in z.zRageSplineGroup) { Scenes.Obj("Shape", g.transform).AddComponent<MeshRenderer>(); Scenes.Obj("Shape", g.transform).AddComponent<MeshRenderer>(); }
-			mats = new[] { new Material(), new Material(), new Material() };
-			order = On<RenderOrder>("Order"); order.materialOrder1 = new[] { mats[0], mats[1] }; order.materialOrder2 = new Material[0]; order.materialOrder3 = new[] { mats[2] };
-			convex = On<Convex>("Crystal"); convex.gameObject.AddComponent<MeshCollider>();
-			sphere = Body("Extra", null).gameObject.AddComponent<ExtraSphere>(); sphere.mother = At("Mother", 300);
 			spark = Engine.Prefab(Body("Splat", null).gameObject);
 			movie = On<MovieScript>("Screen"); movie.myMov = new MovieTexture(); movie.gameObject.AddComponent<MeshRenderer>();
 			still = On<MovieScript>("Poster"); still.myMov = new MovieTexture(); still.loop = false; still.gameObject.AddComponent<MeshRenderer>();
-			At("P1", 0, 0, "waterp"); At("P2", 0, 0, "waterp"); On<WaterParticle>("Water");
 		});
-		Engine.Step();
+		EyesBlink eyes = Find("Eyes").GetComponent<EyesBlink>();
 		Assert.Same(eyes.eyesTex, eyes.renderer.material.mainTexture); Assert.Equal(new Vector3(0, 0, -0.01f), eyes.transform.localPosition);
 		int closed = 0, opened = 0;
 		for (int i = 0; i < 100; i++) { Engine.Step(); if (eyes.renderer.material.mainTexture == eyes.eyesTex_Blink) closed++; else if (closed > 0) opened++; }
 		Assert.InRange(closed, 4, 30); Assert.True(opened > 0);
-		Near(2.02f, bubble.renderer.material.mainTextureOffset.x, 0.01f);
-		RageSpline hill = mood.rageSplines[2].GetComponent<RageSpline>();
+		Near(2.02f, Find("Bubble").renderer.material.mainTextureOffset.x, 0.01f);
+		RageSpline hill = Find("Hill2").GetComponent<RageSpline>();
 		Near(0.3f, hill.fillColor1.r); Near(0.4f, hill.fillColor1.g); Near(0.5f, hill.fillColor1.b); Assert.Equal(Color.white, hill.fillColor2);
+		zSorting z = Find("ZSort").GetComponent<zSorting>();
 		Renderer[] back = z.zRageSplineGroup[0].GetComponentsInChildren<Renderer>(), front = z.zRageSplineGroup[1].GetComponentsInChildren<Renderer>();
 		Assert.Equal(0, back[0].sharedMaterial.renderQueue); Assert.Equal(10, front[1].sharedMaterial.renderQueue);
 		Assert.Same(front[0].sharedMaterial, front[1].sharedMaterial); Assert.NotSame(z.rageSplineMaterial, back[0].sharedMaterial);
 		z.zSort(new[] { back[0].gameObject, front[0].gameObject }, 50); Assert.Equal(50, front[0].sharedMaterial.renderQueue);
-		Assert.Equal(new[] { 0, 1, 30 }, mats.Select(m => m.renderQueue));
-		Assert.True(convex.GetComponent<MeshCollider>().convex);
-		Assert.True(sphere.rigidbody.velocity.x > 0); Near(0, sphere.rigidbody.velocity.y);
-		Near(1, sphere.transform.forward.x);
-		sphere.SendMessage("SetTarget", At("Mother2", 0, 300)); Engine.Step(); Near(0, sphere.transform.forward.x); Near(1, sphere.transform.forward.y);
+		RenderOrder order = Find("Order").GetComponent<RenderOrder>();
+		Assert.Equal(new[] { 0, 1, 30 }, order.materialOrder1.Concat(order.materialOrder3).Select(m => m.renderQueue));
+		Assert.True(Find("Crystal").GetComponent<MeshCollider>().convex);
+		Rigidbody sphere = Find("Extra").rigidbody;
+		Assert.True(sphere.velocity.x < 0); Near(-1, sphere.transform.forward.x, 0.01f);
+		sphere.SendMessage("SetTarget", At("Mother", 230, 300)); Engine.Step(); Near(0, sphere.transform.forward.x); Near(1, sphere.transform.forward.y);
 		new FireSplash(spark, 5, new Vector3(0, 0, 2), new Vector3(4, 2, 0), false);
 		GameObject[] splats = Object.FindObjectsOfType(typeof(Rigidbody)).Select(r => ((Rigidbody)r).gameObject).Where(g => g.name == "Splat(Clone)").ToArray();
 		Assert.Equal(5, splats.Length);

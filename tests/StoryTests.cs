@@ -7,9 +7,9 @@ public class StoryTests : Scene {
 	static TextMesh Line(NarText nar, int i) { return nar.myLines[i].GetComponent<TextMesh>(); }
 	// A play level, run in real seconds (the level speeds time up to 1.2).
 	static void Level() { Load("S1L1"); Time.timeScale = 1; }
-	// A trigger zone with the script under test; the player's touches are delivered to it.
-	static T Zone<T>() where T : Component { GameObject go = new GameObject(typeof(T).Name); go.AddComponent<BoxCollider>().isTrigger = true; return go.AddComponent<T>(); }
-	static void Touch(Component zone, string message) { Engine.Deliver(zone.gameObject, message, Find("Element").collider); }
+	// The player comes into (and leaves) the level's zone NAME.
+	static void Touch(string zone) { Engine.Touch(Find(zone), Find("Element")); }
+	static void Leave(string zone) { Engine.Leave(Find(zone), Find("Element")); }
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, actual.ToString()); }
 	static GUITexture[] Boards() { return System.Array.ConvertAll(Object.FindObjectsOfType(typeof(GUITexture)), o => (GUITexture)o); }
 
@@ -114,130 +114,111 @@ public class StoryTests : Scene {
 	[Fact]
 	public void NarTextTriggerTellsItsLinesToThePlayer() {
 		Level();
-		NarText nar = new GameObject("NarText").AddComponent<NarText>();
-		NarTextTrigger once = Zone<NarTextTrigger>(), stay = Zone<NarTextTrigger>();
-		once.lines = new[] { "one", "two" };
-		stay.lines = new[] { "wait" }; stay.narTimer = 0.5f; stay.oneShot = false;
-		Engine.Step();
+		NarText nar = Nar("NarText");
 		MainScript.raceMode = true;
-		Touch(once, "OnTriggerEnter");
+		Touch("Narration");
+		Leave("Narration");
 		MainScript.raceMode = false;
 		Assert.Equal(0, nar.transform.childCount);
-		Touch(once, "OnTriggerEnter");
-		Assert.Equal("one", Line(nar, 0).text);
+		Touch("Narration");
+		Assert.Equal("A warm wind rises.", Line(nar, 0).text);
 		Wait(0.9f);
 		Assert.Equal(1, nar.transform.childCount);
 		Wait(0.2f);
-		Assert.Equal("two", Line(nar, 0).text);
-		Touch(once, "OnTriggerExit");
-		Touch(once, "OnTriggerEnter");
+		Assert.Equal("Let it carry you.", Line(nar, 0).text);
+		Leave("Narration");
+		Touch("Narration");
+		Assert.Equal(2, nar.transform.childCount);
+		// A zone that tells its lines after the player has stayed narTimer seconds, on each visit.
+		NarTextTrigger zone = Find("Narration").GetComponent<NarTextTrigger>();
+		zone.narTimer = 0.5f; zone.oneShot = false;
 		for (int round = 0; round < 2; round++) {
-			Touch(stay, "OnTriggerEnter");
-			for (int i = 0; i < 20; i++) { Touch(stay, "OnTriggerStay"); Engine.Step(); }
-			Assert.Equal(2 + round, nar.transform.childCount);
-			for (int i = 0; i < 10; i++) { Touch(stay, "OnTriggerStay"); Engine.Step(); }
-			Assert.Equal(3 + round, nar.transform.childCount);
-			Assert.Equal("wait", Line(nar, 0).text);
-			Touch(stay, "OnTriggerExit");
+			Leave("Narration");
+			Touch("Narration");
+			Wait(0.48f);
+			Assert.Equal("Let it carry you.", Line(nar, 0).text);
+			Wait(0.04f);
+			Assert.Equal("A warm wind rises.", Line(nar, 0).text);
+			Wait(1);
+			Assert.Equal("Let it carry you.", Line(nar, 0).text);
 		}
 	}
 
 	[Fact]
-	public void HelpBoardIsSizedFromTheScreenAndFades() {
+	public void HelpBoardsShowToThePlayerAndFade() {
 		Level();
-		PopBoardTrigger zone = Zone<PopBoardTrigger>();
-		zone.posY = 0.25f; zone.size = 0.5f; zone.aspect = 2; zone.duration = 1; zone.fadeOutTime = 0.5f;
-		Engine.Step();
-		Touch(zone, "OnTriggerEnter");
-		GUITexture board = Boards()[0];
-		Assert.Equal(new Rect(-240, -120, 480, 240), board.pixelInset);
-		Assert.Equal(new Vector3(0.5f, 0.25f, 0), board.transform.position);
-		Assert.Equal("popboard", board.texture.name);
-		Assert.Equal(0f, board.color.a);
-		Wait(0.3f);
-		Assert.InRange(board.color.a, 0.2f, 0.4f);
-		Wait(0.3f);
-		Assert.Equal(0.5f, board.color.a);
-		Wait(1.2f);
-		Assert.InRange(board.color.a, 0.05f, 0.45f);
-		Wait(0.4f);
-		Assert.Empty(GameObject.FindGameObjectsWithTag("popboard"));
-	}
-
-	[Fact]
-	public void BoardTriggersShowBoardsToThePlayer() {
-		Level();
-		PopBoardTrigger keep = Zone<PopBoardTrigger>(), once = Zone<PopBoardTrigger>();
-		keep.destroy = false;
-		TooSlowTrigger slow = Zone<TooSlowTrigger>();
-		slow.speedTrigger = 2;
-		Engine.Step();
-		Touch(keep, "OnTriggerEnter");
-		Touch(keep, "OnTriggerEnter");
+		PopBoardTrigger board = Find("Board").GetComponent<PopBoardTrigger>();
+		board.destroy = false;
+		MainScript.raceMode = true;
+		Touch("Board");
+		MainScript.raceMode = false;
+		Assert.Empty(Boards());
+		Touch("Board");
 		GUITexture first = Assert.Single(Boards());
-		Touch(once, "OnTriggerEnter");
+		Assert.Equal(new Rect(-480, -480, 960, 960), first.pixelInset);
+		Assert.Equal(new Vector3(0.5f, 0.5f, 0), first.transform.position);
+		Assert.Equal("popboard", first.texture.name);
+		Assert.Equal(0f, first.color.a);
+		Touch("Board");
+		Assert.Single(Boards());
+		Wait(0.3f);
+		Assert.InRange(first.color.a, 0.2f, 0.4f);
+		Wait(0.3f);
+		Assert.Equal(0.5f, first.color.a);
+		Leave("Board");
+		Touch("Board");
 		Engine.Step();
 		Assert.True(first == null);
-		Assert.Single(Boards());
-		Touch(once, "OnTriggerExit");
-		Touch(keep, "OnTriggerExit");
+		GUITexture second = Assert.Single(Boards());
+		board.destroy = true;
+		Leave("Board");
 		Engine.Step();
-		Assert.True(once == null);
-		GUITexture second = Boards()[0];
-		MainScript.raceMode = true;
-		Touch(keep, "OnTriggerEnter");
-		MainScript.raceMode = false;
-		Assert.Single(Boards());
-		Touch(keep, "OnTriggerEnter");
-		Engine.Step();
-		Assert.True(second == null);
-		Assert.Single(Boards());
+		Assert.True(board == null);
+		Wait(2.9f);
+		Assert.InRange(second.color.a, 0.05f, 0.45f);
+		Wait(0.7f);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("popboard"));
 
-		Wait(3.6f);
-		Assert.Empty(Boards());
+		// Too slow (under speed 3) in its zone: a board until the player goes faster or leaves.
 		Rigidbody body = Find("Element").rigidbody;
-		body.velocity = new Vector3(1, 0, 0);
-		Touch(slow, "OnTriggerStay");
-		Touch(slow, "OnTriggerStay");
-		Wait(3);
-		Assert.Equal(0.5f, Boards()[0].color.a);
-		Assert.Single(Boards());
-		body.velocity = new Vector3(3, 0, 0);
-		Touch(slow, "OnTriggerStay");
+		body.velocity = new Vector3(2, 0, 0);
+		Touch("TooSlow");
+		Wait(0.6f);
+		Assert.Equal(0.5f, Assert.Single(Boards()).color.a);
+		body.velocity = new Vector3(4, 0, 0);
 		Wait(0.6f);
 		Assert.Empty(Boards());
 		body.velocity = Vector3.zero;
-		Touch(slow, "OnTriggerStay");
+		Engine.Step();
 		Assert.Single(Boards());
-		Touch(slow, "OnTriggerExit");
+		Leave("TooSlow");
 		Wait(0.6f);
 		Assert.Empty(Boards());
 	}
 
 	[Fact]
 	public void HelpTriggerPlaysTheHintAfterTheElementEnds() {
-		string hints = System.IO.Path.Combine(Application.dataPath, "hints");
-		System.IO.Directory.CreateDirectory(hints);
-		System.IO.File.WriteAllLines(hints + "/jump.rpl", System.Linq.Enumerable.Repeat("5,6,0", 50));
-		System.IO.File.WriteAllLines(hints + "/jump.ext", System.Linq.Enumerable.Repeat("air", 50));
 		Level();
-		PopBoardHelpTrigger help = Zone<PopBoardHelpTrigger>();
-		help.replayName = "jump";
+		Application.dataPath = System.AppContext.BaseDirectory + "../../../../Data"; // the hints that ship with the start
 		Engine.Tap("Ice");
 		Engine.Step();
-		Touch(help, "OnTriggerEnter");
+		Touch("Help");
 		Assert.Empty(Boards());
-		Touch(help, "OnTriggerExit");
+		Leave("Help");
 		Wait(1.1f);
-		Touch(help, "OnTriggerEnter");
+		Touch("Help");
 		Assert.Single(Boards());
 		Engine.Tap("h");
 		Engine.Step();
 		Assert.False(Find("SpriteBody").renderer.enabled);
 		Wait(2.1f);
 		Assert.True(Find("SpriteBody").renderer.enabled);
-		Assert.Contains("Loading Hint", Engine.log);
-		Assert.Equal(new Vector3(5, 6), new Vector3(Find("Replay").transform.position.x, Find("Replay").transform.position.y));
+		Transform replay = Find("Replay").transform;
+		float x = replay.position.x;
+		Wait(0.5f);
+		Assert.InRange(replay.position.x, x + 1, 263);
+		Wait(0.6f);
+		Assert.Equal(-1000f, replay.position.x);
 	}
 
 	[Fact]
@@ -253,25 +234,20 @@ public class StoryTests : Scene {
 		GameObject probe = new GameObject("Probe");
 		probe.transform.position = new Vector3(50, 20, 0);
 		probe.AddComponent<Rigidbody>().velocity = new Vector3(6, 8, 0);
-		GameObject hills = new GameObject("Hills");
-		move.pLayer = new[] { hills };
-		move.pLayerRate = new[] { 0.5f }; move.pLayerRateY = new[] { 0.25f }; move.pLayerOffset = new[] { 1f }; move.pLayerOffsetY = new[] { 2f };
 		cam.SendMessage("SetTarget", probe);
 		Wait(40);
 		Near(new Vector3(56, 24, z), cam.transform.position);
-		Near(new Vector3(29, (24 - y0) * 0.25f + 2, 0), hills.transform.position);
+		Near(new Vector3(29, (24 - y0) * 0.25f + 2, 0), Find("Hills").transform.position);
 		Assert.Equal(14 + 10 / 5f, cam.camera.orthographicSize, 1);
 
-		CameraZoom zone = Zone<CameraZoom>();
-		zone.zoom = 20; zone.offset = new Vector3(0, 4, 1);
-		Touch(zone, "OnTriggerEnter");
+		Touch("Zoom");
 		Wait(0.5f);
 		Assert.InRange(move.extraOffset.y, 1.8f, 2.2f);
 		Wait(9.5f);
 		Assert.Equal(4f, move.extraOffset.y, 3);
 		Assert.Equal(28f, cam.transform.position.y, 1);
 		Assert.InRange(cam.camera.orthographicSize, 18.5f, 20f);
-		Touch(zone, "OnTriggerExit");
+		Leave("Zoom");
 		Wait(1.1f);
 		Assert.Equal(0f, move.extraOffset.y, 3);
 		float size = cam.camera.orthographicSize;
@@ -286,37 +262,20 @@ public class StoryTests : Scene {
 	[Fact]
 	public void ViewScriptsFollowTheCameraAndTheSun() {
 		Level();
-		GameObject cam = Camera.main.gameObject;
+		GameObject cam = Camera.main.gameObject, sign = Find("Sign");
 		cam.GetComponent<CameraMovement>().enabled = false;
-		Camera source = new GameObject("Source").AddComponent<Camera>();
-		source.orthographic = true; source.orthographicSize = 10;
-		UIViewport view = new GameObject("View").AddComponent<UIViewport>();
-		view.sourceCamera = source; view.fullSize = 4;
-		(view.topLeft = new GameObject("TL").transform).position = new Vector3(-10, 5, 0);
-		(view.bottomRight = new GameObject("BR").transform).position = new Vector3(10, -5, 0);
-		GameObject sign = new GameObject("Sign"), sun = new GameObject("Sun"), shade = new GameObject("Shade");
-		sign.transform.position = new Vector3(5, 3, 0);
-		FontTrigger font = Zone<FontTrigger>();
-		font.frontTarget = sign;
-		sun.transform.position = new Vector3(0, 10, 0);
-		shade.transform.position = new Vector3(10, 0, 0);
-		Shadow shadow = shade.AddComponent<Shadow>();
-		shadow.sunGO = sun; shadow.offset = 5;
-		FollowNoRotation follow = new GameObject("Follow").AddComponent<FollowNoRotation>();
-		follow.target = sun.transform;
-		follow.transform.eulerAngles = new Vector3(0, 0, 30);
-		ChangeSunShafts shafts = Zone<ChangeSunShafts>();
-		shafts.tag = "trigger"; shafts.sunGO = sun;
+		cam.transform.position = new Vector3(295, 0, -10);
+		cam.camera.orthographicSize = 10;
 		TextMesh name = new GameObject("Name").AddComponent<TextMesh>(), caret = new GameObject("Caret").AddComponent<TextMesh>();
 		name.gameObject.AddComponent<MeshRenderer>();
 		name.text = "ANN";
 		caret.gameObject.AddComponent<Caret>().targetTM = name;
 		Engine.Step();
-		Assert.Equal(new Rect(280f / 1280, 0.25f, 720f / 1280, 0.5f), view.camera.rect);
-		Assert.Equal(2f, view.camera.orthographicSize);
-		Assert.Equal(50f, shade.transform.localEulerAngles.z, 3);
-		Assert.Equal(new Vector3(0, 10, 10), follow.transform.position);
-		Assert.Equal(30f, follow.transform.eulerAngles.z, 3);
+		Camera view = Find("Viewport").camera;
+		Assert.Equal(new Rect(460f / 1280, 0.25f, 360f / 1280, 0.5f), view.rect);
+		Assert.Equal(0.5f, view.orthographicSize);
+		Assert.Equal(360 - 21.8f, Find("Shade").transform.localEulerAngles.z, 1);
+		Assert.Equal(Find("Element").transform.position + new Vector3(0, 0, 10), Find("Glow").transform.position);
 		Assert.Equal(name.renderer.bounds.max.x, caret.transform.position.x);
 		Assert.Equal("", caret.text);
 		Wait(0.6f);
@@ -324,14 +283,14 @@ public class StoryTests : Scene {
 		Wait(0.5f);
 		Assert.Equal("", caret.text);
 
-		Touch(font, "OnTriggerEnter");
-		Engine.Deliver(Find("Element"), "OnTriggerEnter", shafts.collider);
+		Touch("FontZone");
+		Touch("SunZone");
 		Engine.Step();
-		Assert.True(font == null && shafts == null);
-		Assert.Same(sun.transform, cam.GetComponent<SunShafts>().sunTransform);
+		Assert.True(Find("FontZone") == null && Find("SunZone") == null);
+		Assert.Same(Find("Sun").transform, cam.GetComponent<SunShafts>().sunTransform);
 		cam.transform.position += new Vector3(10, 0, 0);
 		Engine.Step();
-		Assert.Equal(-9f, sign.transform.position.x, 3);
+		Assert.Equal(271f, sign.transform.position.x, 3);
 		cam.transform.position += new Vector3(30, 0, 0);
 		Engine.Step();
 		Assert.True(sign == null);
