@@ -57,7 +57,7 @@ public static partial class Scenes {
 
 	static int Whole(float value) { return (int)System.Math.Round(value); }
 	// What these zones change that only pictures show: the camera's zoom and offset, the sun, the sign, the help boards' fade.
-	public static string ZonesView() {
+	static string ZonesView() {
 		Camera cam = Camera.main;
 		CameraMovement move = cam ? cam.GetComponent<CameraMovement>() : null;
 		if (!move) return "";

@@ -188,12 +188,14 @@ public class StoryTests : Scene {
 		body.velocity = new Vector3(4, 0, 0);
 		Wait(0.6f);
 		Assert.Empty(Boards());
+		Leave("TooSlow"); Touch("TooSlow"); // leaving after the board faded fades nothing
 		body.velocity = Vector3.zero;
 		Engine.Step();
 		Assert.Single(Boards());
 		Leave("TooSlow");
 		Wait(0.6f);
 		Assert.Empty(Boards());
+		Assert.DoesNotContain(Engine.log, l => l.Contains("no receiver"));
 	}
 
 	[Fact]

@@ -45,7 +45,7 @@ public class TooSlowTrigger : MonoBehaviour {
 	
 	
 	void OnTriggerExit () {
-		if(myPB!=null){
+		if(myPB!=null && !okToCreatePop){
 			myPB.FadeOut();
 			okToCreatePop = true;
 		}
