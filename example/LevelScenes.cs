@@ -54,7 +54,7 @@ public static partial class Scenes {
 		move.pLayer = new GameObject[0];
 		move.pLayerRate = move.pLayerRateY = move.pLayerOffset = move.pLayerOffsetY = new float[0];
 		Add<Camera>(Obj("BackgroundCamera"));
-		GameObject audio = Obj("MainAudio");
+		GameObject audio = Obj("MainAudio", null, "mainaudio");
 		Add<AudioSource>(audio).playOnAwake = false;
 		Blanks(Add<MainAudio>(audio));
 		foreach (string clip in new[] { "pop", "energy-spark", "frenzy", "splash2", "DarkEnergyImpact", "rock-hard-filter", "noenergy" }) Engine.Resource(clip, new AudioClip { name = clip });
@@ -162,7 +162,6 @@ public static partial class Scenes {
 		check.spawnPoint = Placed(Obj("SpawnPoint2"), 50, 2).transform;
 		TouchTarget("Debris", "destroy", 60, 0, false);
 		if (!tutorial) for (int id = 1; id <= 2; id++) Add<BigEnergy>(TouchTarget("LostSpark" + id, "lostsoul", 70 + id * 5, 6)).sparkID = id;
-		if (level == "S4L4") Add<AudioSource>(Obj("Shaker")).playOnAwake = false;
 		LevelScripts(level, el, cam);
 		LevelZones(level, el, cam);
 	}
