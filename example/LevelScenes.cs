@@ -58,7 +58,7 @@ public static partial class Scenes {
 		move.pLayerRate = new[] { 0.5f, 0.8f }; move.pLayerRateY = new[] { 0.25f, 0.5f };
 		move.pLayerOffset = new[] { 1f, 0f }; move.pLayerOffsetY = new[] { 2f, 10f };
 		Add<Camera>(Obj("BackgroundCamera"));
-		GameObject audio = Obj("MainAudio");
+		GameObject audio = Obj("MainAudio", null, "mainaudio");
 		Add<AudioSource>(audio).playOnAwake = false;
 		Blanks(Add<MainAudio>(audio));
 		foreach (string clip in new[] { "pop", "energy-spark", "frenzy", "splash2", "DarkEnergyImpact", "rock-hard-filter", "noenergy" }) Engine.Resource(clip, new AudioClip { name = clip });
@@ -174,7 +174,6 @@ public static partial class Scenes {
 		check.spawnPoint = Placed(Obj("SpawnPoint2"), 50, 2).transform;
 		TouchTarget("Debris", "destroy", 60, 0, false);
 		if (!tutorial) for (int id = 1; id <= 2; id++) Add<BigEnergy>(TouchTarget("LostSpark" + id, "lostsoul", 70 + id * 5, 6)).sparkID = id;
-		if (level == "S4L4") Add<AudioSource>(Obj("Shaker")).playOnAwake = false;
 		LevelScripts(level, el, cam);
 		LevelZones(level, el, cam);
 	}
