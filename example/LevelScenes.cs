@@ -125,7 +125,7 @@ public static partial class Scenes {
 		Add<View>(cam).show = () => "element " + Element.state + " | energy " + 10 * Mathf.Round((float)energy.GetValue(e) / 10)
 			+ " | at " + Round(el.transform.position, "xy") + " | velocity " + Round(el.rigidbody.velocity, "xy")
 			+ (Shows(replay.replayGO, replay.TextureGO) ? " | replay at " + Round(replay.replayGO.transform.position, "xy") : "")
-			+ (Shows(replay.ghostGO, replay.TextureGhostGO) ? " | ghost " + PlayerPrefs.GetString(level + "gtbname") + " at " + Round(replay.ghostGO.transform.position, "xy") : "") + " | " + ZonesView();
+			+ (Shows(replay.ghostGO, replay.TextureGhostGO) ? " | ghost " + PlayerPrefs.GetString(level + "gtbname") + " at " + Round(replay.ghostGO.transform.position, "xy") : "") + " | " + ZonesView() + " " + ScriptsView();
 
 		// What Element.Start loads: the loading line, the timer, the FPS text, the frenzy lens, the advanced meshes, the circle materials.
 		GameObject loader = AsResource("loaderGOLevels", PrefabObj("loaderGOLevels"));

@@ -9,7 +9,7 @@ public static partial class Scenes {
 	static List<KeyValuePair<string, Func<string>>> watched = new List<KeyValuePair<string, Func<string>>>();
 
 	// What the level scripts changed on their parts, as a player would see it: "Move moved, DebrisTrigger gone, Shaker on".
-	public static string ScriptsView() {
+	static string ScriptsView() {
 		return string.Join(", ", watched.Select(w => new { w.Key, state = w.Value() }).Where(w => w.state != "").Select(w => w.Key + " " + w.state));
 	}
 	static void Watch(string name, Func<string> state) { watched.Add(new KeyValuePair<string, Func<string>>(name, state)); }

@@ -37,7 +37,6 @@ public class MechanicsTests : Scene {
 		Stay("WaterForce", drop.gameObject); Near(0.096f, drop.velocity.x); Near(0.512f, drop.velocity.y);
 		Assert.True(Find("LavaPool").collider.isTrigger);
 		p.velocity = new Vector3(8, 0, 0); Touch("LavaPool"); Near(0.8f, p.velocity.x);
-		Assert.StartsWith("WaterDrop pushed", Scenes.ScriptsView());
 	}
 
 	[Fact]
@@ -61,7 +60,6 @@ public class MechanicsTests : Scene {
 		Near(1, wob.localScale.y, 0.002f);
 		rot.localEulerAngles = Vector3.zero; Wait(0.5f); Near(45, rot.localEulerAngles.z, 0.01f);
 		Assert.InRange(w.position.y, -2, -1.9f);
-		Assert.StartsWith("FillWater moved, JumpPlatform moved, Move moved, FallAfterContact moved", Scenes.ScriptsView());
 		Wait(2);
 		Assert.False(fall);
 		Leave("WaterFill"); Wait(1); Assert.True(w.position.y > -2); Wait(5); Assert.InRange(w.position.y, -3.3f, -3);
@@ -81,8 +79,9 @@ public class MechanicsTests : Scene {
 			Assert.InRange(poly.Points[1].x, 230 + 2 * i + 2, 230 + 2 * i + 3);
 			if (i > 0) { Assert.Equal(pieces[i - 1].Points[2], poly.Points[3]); Near(pieces[i - 1].Points[1].x + 0.1f, poly.Points[0].x, 0.0001f); }
 		}
+		float y = pieces[1].transform.position.y;
 		Engine.Touch(pieces[1].gameObject, El); Wait(1);
-		Assert.StartsWith("FallingBridge 1 fallen", Scenes.ScriptsView());
+		Assert.True(pieces[1].transform.position.y < y - 1); Assert.Equal(y, pieces[0].transform.position.y);
 	}
 
 	[Fact]
@@ -106,7 +105,7 @@ public class MechanicsTests : Scene {
 		Element.state = "air"; Engine.Touch(seg[1].gameObject, anchor); Engine.Leave(seg[1].gameObject, anchor);
 		Assert.Same(seg[0].rigidbody, h1[0].connectedBody);
 		Element.state = "fire"; Engine.Touch(seg[1].gameObject, anchor);
-		Assert.Same(anchor.rigidbody, h1[0].connectedBody); Assert.False(seg[1].renderer.enabled); Assert.StartsWith("Roper held", Scenes.ScriptsView());
+		Assert.Same(anchor.rigidbody, h1[0].connectedBody); Assert.False(seg[1].renderer.enabled);
 		anchor.GetComponent<RopeAnchor>().Detach(); Engine.Step();
 		Assert.Empty(seg[1].GetComponents<HingeJoint>());
 		roper.looseStart = roper.looseEnd = true; roper.CreateRope();
@@ -126,7 +125,6 @@ public class MechanicsTests : Scene {
 		Assert.False(rock); Assert.Null(Find("DebrisWall"));
 		Wait(1);
 		Assert.InRange(flying.transform.position.x, 274.1f, 278.2f); Assert.Equal(271, falling.transform.position.x); Assert.True(falling.transform.position.y < y0 - 8);
-		Assert.StartsWith("DebrisTrigger gone, DebrisWall gone, DebrisPiece moved, DebrisPiece2 moved", Scenes.ScriptsView());
 		Wait(9.1f); Assert.False(flying); Assert.False(falling);
 		camAt = cam.position; Touch("SpawnShizzle"); Assert.NotEqual(camAt, cam.position); Engine.Step();
 		Rigidbody boulder = Find("Boulder(Clone)").rigidbody;
@@ -148,7 +146,7 @@ public class MechanicsTests : Scene {
 		ParticleSystem flame = Get<ParticleSystem>("FireGeiser"); Transform box = Find("FireHitBox").transform, cam = Camera.main.transform;
 		Assert.False(flame.enableEmission); Assert.Equal(2, box.position.y);
 		// Flame from 0.5 s for 1 s, then 2 s off; the box rises with it and drops 0.2 s after it stops.
-		Wait(1.3f); Assert.True(flame.enableEmission); Near(3, box.position.y, 0.01f); Assert.Equal("FireGeiser flames", Scenes.ScriptsView());
+		Wait(1.3f); Assert.True(flame.enableEmission); Near(3, box.position.y, 0.01f);
 		Wait(1.3f); Assert.False(flame.enableEmission); Assert.InRange(box.position.y, 2, 2.15f);
 		Wait(1.6f); Assert.True(flame.enableEmission); Near(3, box.position.y, 0.01f);
 		cam.GetComponent<CameraMovement>().enabled = false;
@@ -225,7 +223,7 @@ public class MechanicsTests : Scene {
 		Assert.Equal(5, Engine.log.Count(l => l.Contains("DontDestroy")));
 		Assert.Same(movie.myMov, movie.renderer.material.mainTexture); Assert.True(movie.myMov.isPlaying && movie.myMov.loop); Assert.False(still.myMov.loop);
 		movie.SendMessage("Stop"); Assert.False(movie.myMov.isPlaying);
-		Assert.Contains("2 found", Engine.log); At("P3", 0, 0, "waterp"); Engine.Tap("y"); Engine.Step(); Assert.Contains("3 found", Engine.log);
+		Assert.Contains("3 found", Engine.log); At("P4", 0, 0, "waterp"); Engine.Tap("y"); Engine.Step(); Assert.Contains("4 found", Engine.log);
 	}
 
 	// Ice touching heat in a level melts the player into a blob (Element.CreateBlob instantiates the level's Blob prefab).

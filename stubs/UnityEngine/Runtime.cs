@@ -65,7 +65,7 @@ namespace UnityEngine {
 				fixedAccumulator -= Time.fixedDeltaTime;
 				Run("FixedUpdate");
 				contacts.RemoveAll(c => !c.Key || !c.Value || !c.Key.activeInHierarchy || !c.Value.activeInHierarchy);
-				foreach (KeyValuePair<GameObject, GameObject> c in contacts.ToList()) Contact(c.Key, c.Value, "Stay");
+				foreach (KeyValuePair<GameObject, GameObject> c in contacts.ToList()) if (!Jointed(c.Key, c.Value) && !Jointed(c.Value, c.Key)) Contact(c.Key, c.Value, "Stay");
 				ResumeRoutines(r => r.wait is WaitForFixedUpdate);
 			}
 			Run("Update");
@@ -102,6 +102,8 @@ namespace UnityEngine {
 			Deliver(a, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)b.collider : new Collision { collider = b.collider });
 			Deliver(b, (trigger ? "OnTrigger" : "OnCollision") + phase, trigger ? (object)a.collider : new Collision { collider = a.collider });
 		}
+		// Bodies held by a joint don't collide, as in Unity.
+		static bool Jointed(GameObject a, GameObject b) { return a.GetComponents<Joint>().Any(j => j.connectedBody && j.connectedBody.gameObject == b); }
 		// The pointer moves onto go and clicks it.
 		public static void Mouse(GameObject go) {
 			if (hovered && hovered != go) Deliver(hovered, "OnMouseExit", null);
