@@ -215,7 +215,7 @@ public class MechanicsTests : Scene {
 		Assert.True(Find("Crystal").GetComponent<MeshCollider>().convex);
 		Rigidbody sphere = Find("Extra").rigidbody;
 		Assert.True(sphere.velocity.x < 0); Near(-1, sphere.transform.forward.x, 0.01f);
-		sphere.SendMessage("SetTarget", At("Mother", 230, 300)); Engine.Step(); Near(0, sphere.transform.forward.x); Near(1, sphere.transform.forward.y);
+		sphere.SendMessage("SetTarget", At("Mother", 530, 300)); Engine.Step(); Near(0, sphere.transform.forward.x); Near(1, sphere.transform.forward.y);
 		new FireSplash(spark, 5, new Vector3(0, 0, 2), new Vector3(4, 2, 0), false);
 		GameObject[] splats = Object.FindObjectsOfType(typeof(Rigidbody)).Select(r => ((Rigidbody)r).gameObject).Where(g => g.name == "Splat(Clone)").ToArray();
 		Assert.Equal(5, splats.Length);

@@ -218,7 +218,7 @@ public class StoryTests : Scene {
 		Transform replay = Find("Replay").transform;
 		float x = replay.position.x;
 		Wait(0.5f);
-		Assert.InRange(replay.position.x, x + 1, 263);
+		Assert.InRange(replay.position.x, x + 1, 563);
 		Wait(0.6f);
 		Assert.Equal(-1000f, replay.position.x);
 	}
@@ -266,7 +266,7 @@ public class StoryTests : Scene {
 		Level();
 		GameObject cam = Camera.main.gameObject, sign = Find("Sign");
 		cam.GetComponent<CameraMovement>().enabled = false;
-		cam.transform.position = new Vector3(295, 0, -10);
+		cam.transform.position = new Vector3(595, 0, -10);
 		cam.camera.orthographicSize = 10;
 		TextMesh name = new GameObject("Name").AddComponent<TextMesh>(), caret = new GameObject("Caret").AddComponent<TextMesh>();
 		name.gameObject.AddComponent<MeshRenderer>();
@@ -292,7 +292,7 @@ public class StoryTests : Scene {
 		Assert.Same(Find("Sun").transform, cam.GetComponent<SunShafts>().sunTransform);
 		cam.transform.position += new Vector3(10, 0, 0);
 		Engine.Step();
-		Assert.Equal(271f, sign.transform.position.x, 3);
+		Assert.Equal(571f, sign.transform.position.x, 3);
 		cam.transform.position += new Vector3(30, 0, 0);
 		Engine.Step();
 		Assert.True(sign == null);
