@@ -91,7 +91,6 @@ public static partial class Scenes {
 		TriggerFireGeisers fire = Add<TriggerFireGeisers>(Placed(Obj("TriggerFireGeisers"), 310, 0));
 		fire.fireGeiser = Add<ParticleSystem>(Placed(Obj("FireGeiser"), 310, 0));
 		fire.fireTrigger = TouchTarget("FireHitBox", "firegeiser", 310, 3);
-		Watch("FireGeiser", () => fire.fireGeiser.enableEmission ? "flames" : "");
 		fire.firstStartDelay = 0.5f; fire.geiserDuration = 1; fire.timeInBetween = 2; fire.hitBoxLerp = 0.3f; fire.hitBoxDelay = 0.2f;
 		Add<TriggerShaker>(TouchTarget("TriggerShaker", null, 320, 0));
 		Add<TriggerShaker>(TouchTarget("TriggerShakerOff", null, 325, 0)).shake = false;

@@ -12,10 +12,12 @@ using UnityEngine;
 
 public static class Program {
 	static Dictionary<TextMesh, string> shown = new Dictionary<TextMesh, string>();
-	static string shownLabels = "", shownLevel = "";
+	static string shownLabels = "", shownLevel = "", lastLog;
 
 	public static void Main(string[] args) {
 		Engine.Reset();
+		// A log line repeated back to back (a script that logs every frame) is printed once, as Unity's console collapses it.
+		Engine.onLog = l => { if (l.StartsWith("[view] ") || l != lastLog) Console.WriteLine(l); if (!l.StartsWith("[view] ")) lastLog = l; };
 		Scenes.Register();
 		Application.dataPath = Path.Combine(Directory.GetCurrentDirectory(), "Data");
 		Engine.LoadLevel(args.Length > 0 ? args[0] : "Boot");
@@ -38,6 +40,7 @@ public static class Program {
 				string[] names = line.Substring(6).Split(',');
 				GameObject go = GameObject.Find(names[0]), other = names.Length > 1 ? GameObject.Find(names[1]) : GameObject.FindWithTag("Player");
 				if (go == null || other == null) Console.WriteLine("no object " + (go == null ? names[0] : names.Length > 1 ? names[1] : "tagged Player"));
+				else if (!go.collider || !other.collider) Console.WriteLine((go.collider ? other : go).name + " has no collider: nothing touches it");
 				else if (line.StartsWith("touch:")) Engine.Touch(go, other); else Engine.Leave(go, other);
 			}
 			else if (line.StartsWith("mouse:")) { GameObject go = GameObject.Find(line.Substring(6)); if (go == null) Console.WriteLine("no object " + line.Substring(6)); else Engine.Mouse(go); }
