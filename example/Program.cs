@@ -20,6 +20,7 @@ public static class Program {
 		Engine.onLog = l => { if (l.StartsWith("[view] ") || l != lastLog) Console.WriteLine(l); if (!l.StartsWith("[view] ")) lastLog = l; };
 		Scenes.Register();
 		Application.dataPath = Path.Combine(Directory.GetCurrentDirectory(), "Data");
+		if (args.Length > 1 && args[1] == "offline") MainScript.steam = false; // the offline version: players by typed name, no Steam
 		Engine.LoadLevel(args.Length > 0 ? args[0] : "Boot");
 		string line;
 		while (!Engine.quit && (line = Console.ReadLine()) != null) {
