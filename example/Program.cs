@@ -22,6 +22,7 @@ public static class Program {
 		Application.dataPath = Path.Combine(Directory.GetCurrentDirectory(), "Data");
 		if (args.Length > 1 && args[1] == "offline") MainScript.steam = false; // the offline version: players by typed name, no Steam
 		Engine.LoadLevel(args.Length > 0 ? args[0] : "Boot");
+		Console.WriteLine("[level] " + (shownLevel = Application.loadedLevelName));
 		string line;
 		while (!Engine.quit && (line = Console.ReadLine()) != null) {
 			line = line.Trim();
