@@ -122,10 +122,14 @@ public static partial class Scenes {
 		foreach (string tex in new[] { "air-grey", "stone-grey", "ice-grey", "fire-grey", "Air" }) Engine.Resource(tex, new Texture2D { name = tex });
 		// What the player sees: the element, its energy, place and speed; the replay and the ghost (with its name) while they show.
 		FieldInfo energy = typeof(Element).GetField("energy", BindingFlags.NonPublic | BindingFlags.Instance);
-		Add<View>(cam).show = () => "element " + Element.state + (e.alive ? "" : " (lost)") + " | energy " + 10 * Mathf.Round((float)energy.GetValue(e) / 10)
-			+ " | at " + Round(el.transform.position, "xy") + " | velocity " + Round(el.rigidbody.velocity, "xy")
-			+ (Shows(replay.replayGO, replay.TextureGO) ? " | replay at " + Round(replay.replayGO.transform.position, "xy") : "")
-			+ (Shows(replay.ghostGO, replay.TextureGhostGO) ? " | ghost " + PlayerPrefs.GetString(level + "gtbname") + " at " + Round(replay.ghostGO.transform.position, "xy") : "") + " | " + ZonesView() + (ScriptsView() != "" ? " | " + ScriptsView() : "");
+		Add<View>(cam).show = () => {
+			string changed = ScriptsView();
+			return "element " + Element.state + (e.alive ? "" : " (lost)") + " | energy " + 10 * Mathf.Round((float)energy.GetValue(e) / 10)
+				+ " | at " + Round(el.transform.position, "xy") + " | velocity " + Round(el.rigidbody.velocity, "xy")
+				+ (Shows(replay.replayGO, replay.TextureGO) ? " | replay at " + Round(replay.replayGO.transform.position, "xy") : "")
+				+ (Shows(replay.ghostGO, replay.TextureGhostGO) ? " | ghost " + PlayerPrefs.GetString(level + "gtbname") + " at " + Round(replay.ghostGO.transform.position, "xy") : "")
+				+ " | " + ZonesView() + (changed != "" ? " | " + changed : "");
+		};
 
 		// What Element.Start loads: the loading line, the timer, the FPS text, the frenzy lens, the advanced meshes, the circle materials.
 		GameObject loader = AsResource("loaderGOLevels", PrefabObj("loaderGOLevels"));

@@ -59,8 +59,7 @@ public static partial class Scenes {
 	// What these zones change that only pictures show: the camera's zoom and offset, the sun, the sign, the help boards' fade.
 	static string ZonesView() {
 		Camera cam = Camera.main;
-		CameraMovement move = cam ? cam.GetComponent<CameraMovement>() : null;
-		if (!move) return "";
+		CameraMovement move = cam.GetComponent<CameraMovement>();
 		SunShafts shafts = cam.GetComponent<SunShafts>();
 		GameObject sign = GameObject.Find("Sign");
 		string view = "zoom " + Whole(cam.orthographicSize) + " offset " + Whole(move.extraOffset.x) + "," + Whole(move.extraOffset.y) +
