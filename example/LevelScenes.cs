@@ -46,6 +46,8 @@ public static partial class Scenes {
 			GameObject steam = Obj("Steam", null, "steamstats");
 			Add<Steamworks>(steam);
 			Add<Stats>(steam);
+			// The player the menu would have named: the Steam persona (the stand-in's is the user's login), offline the last player.
+			MainScript.playerName = MainScript.steam ? Environment.UserName : PlayerPrefs.GetString("playername");
 		}
 		GameObject cam = FadeCamera();
 		cam.camera.orthographic = true;

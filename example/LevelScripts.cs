@@ -46,10 +46,11 @@ public static partial class Scenes {
 		Add<MoveTrigger>(TouchTarget("MoveTrigger", null, 190, 0)).gameObjectName = "Move";
 		Move lift = Add<Move>(Moved(Placed(Obj("Move"), 195, 0)));
 		lift.direction = Vector3.up; lift.maxY = 2;
-		SinMove sin = Add<SinMove>(Placed(Obj("SinMove"), 200, 1));
+		SinMove sin = Add<SinMove>(Moved(Placed(Obj("SinMove"), 200, 1)));
 		sin.movement = new Vector3(0, 2, 0); sin.speed = Vector3.one;
 		Rotate wheel = Add<Rotate>(Placed(Obj("Rotate"), 210, 0));
 		wheel.rotationSpeed = new Vector3(0, 0, 90); wheel.loader = false;
+		Watch("Rotate", () => "at " + 45 * Mathf.Round(wheel.transform.localEulerAngles.z / 45) % 360);
 		Moved(Add<FallAfterContact>(TouchTarget("FallAfterContact", null, 220, 0, false)).gameObject);
 		// The bridge builds its pieces ("polygon") at Start; each falls when the player touches it.
 		FallingBridge bridge = Blanks(Add<FallingBridge>(Placed(Obj("FallingBridge"), 230, 3)));
@@ -96,9 +97,12 @@ public static partial class Scenes {
 		Add<TriggerShaker>(TouchTarget("TriggerShakerOff", null, 325, 0)).shake = false;
 		// Element plays the Shaker's sound in S4L4 when it touches a rumble.
 		GameObject shaker = Placed(Obj("Shaker"), 330, 0);
-		Add<AudioSource>(shaker).playOnAwake = false;
+		AudioSource rumble = Blanks(Add<AudioSource>(shaker));
+		rumble.playOnAwake = false;
 		Add<Shaker>(shaker);
+		TouchTarget("Rumble", "rumble", 335, 0);
 		Watch("Shaker", () => Shaker.shake ? "on" : "");
+		Watch("Shaker sound", () => rumble.isPlaying ? "playing" : "");
 
 		// Zones: no switching inside, a secret that shows itself, rain turned, race laps through two gates.
 		NoChange noChange = Add<NoChange>(TouchTarget("NoChange", null, 340, 0));

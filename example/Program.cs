@@ -13,6 +13,8 @@ using UnityEngine;
 public static class Program {
 	static Dictionary<TextMesh, string> shown = new Dictionary<TextMesh, string>();
 	static string shownLabels = "", shownLevel = "", lastLog;
+	// The player's prefs (progress, options, the offline player's name), kept in the current folder beside EasySave's files.
+	const string PrefsFile = "PlayerPrefs.txt";
 
 	public static void Main(string[] args) {
 		Engine.Reset();
@@ -20,6 +22,7 @@ public static class Program {
 		Engine.onLog = l => { if (l.StartsWith("[view] ") || l != lastLog) Console.WriteLine(l); if (!l.StartsWith("[view] ")) lastLog = l; };
 		Scenes.Register();
 		Application.dataPath = Path.Combine(Directory.GetCurrentDirectory(), "Data");
+		Engine.LoadPrefs(PrefsFile);
 		if (args.Length > 1 && args[1] == "offline") MainScript.steam = false; // the offline version: players by typed name, no Steam
 		Engine.LoadLevel(args.Length > 0 ? args[0] : "Boot");
 		Console.WriteLine("[level] " + (shownLevel = Application.loadedLevelName));
@@ -50,6 +53,7 @@ public static class Program {
 			else foreach (string key in line.Split('+')) if (key != "") Engine.Tap(key);
 			Frame();
 		}
+		Engine.SavePrefs(PrefsFile);
 	}
 
 	static void Frame() {

@@ -12,7 +12,8 @@ public class MechanicsTests : Scene {
 	static GameObject El { get { return Find("Element"); } }
 	// S1L1 at time scale 1 (a fixed step a frame). Still: the player's own script is off, so only the level's scripts move it (stone: mass 5).
 	static Rigidbody Level(bool still = false) { Load("S1L1"); Time.timeScale = 1; El.GetComponent<Element>().enabled = !still; return El.rigidbody; }
-	static void Touch(string name, GameObject other = null) { Engine.Touch(Find(name), other ?? El); }
+	// Comes into contact: Enter at the next fixed step.
+	static void Touch(string name, GameObject other = null) { Engine.Touch(Find(name), other ?? El); Engine.Step(); }
 	static void Leave(string name, GameObject other = null) { Engine.Leave(Find(name), other ?? El); }
 	// In contact for one fixed step.
 	static void Stay(string name, GameObject other = null) { GameObject go = Find(name); Touch(name, other); Engine.Step(); Engine.Leave(go, other ?? El); }
@@ -102,9 +103,9 @@ public class MechanicsTests : Scene {
 		roper.LoadTransforms();
 		Assert.Equal(new Vector3(255, 8, 0), seg[2].position); Near(90, seg[2].localEulerAngles.z);
 		// The anchor takes a segment it touches only as fire.
-		Element.state = "air"; Engine.Touch(seg[1].gameObject, anchor); Engine.Leave(seg[1].gameObject, anchor);
+		Element.state = "air"; Engine.Touch(seg[1].gameObject, anchor); Engine.Step(); Engine.Leave(seg[1].gameObject, anchor);
 		Assert.Same(seg[0].rigidbody, h1[0].connectedBody);
-		Element.state = "fire"; Engine.Touch(seg[1].gameObject, anchor);
+		Element.state = "fire"; Engine.Touch(seg[1].gameObject, anchor); Engine.Step();
 		Assert.Same(anchor.rigidbody, h1[0].connectedBody); Assert.False(seg[1].renderer.enabled);
 		anchor.GetComponent<RopeAnchor>().Detach(); Engine.Step();
 		Assert.Empty(seg[1].GetComponents<HingeJoint>());
@@ -141,7 +142,7 @@ public class MechanicsTests : Scene {
 	}
 
 	[Fact]
-	public void FireGeisersAndShakers() {
+	public void FireGeisersShakersAndRumble() {
 		Level(true);
 		ParticleSystem flame = Get<ParticleSystem>("FireGeiser"); Transform box = Find("FireHitBox").transform, cam = Camera.main.transform;
 		Assert.False(flame.enableEmission); Assert.Equal(2, box.position.y);
@@ -162,6 +163,9 @@ public class MechanicsTests : Scene {
 		ParticleSystem super = Get<ParticleSystem>("SuperGeiser(Clone)");
 		Assert.True(super.enableEmission); Near(270, super.transform.localEulerAngles.x, 0.01f);
 		Wait(1.1f); Assert.False(super.enableEmission); Assert.True(super); Wait(6); Assert.False(super);
+		// A rumble sounds the Shaker only in the last level.
+		Touch("Rumble"); Assert.False(Find("Shaker").audio.isPlaying);
+		Load("S4L4"); Touch("Rumble"); Assert.True(Find("Shaker").audio.isPlaying);
 	}
 
 	[Fact]

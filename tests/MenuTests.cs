@@ -112,12 +112,14 @@ public class MenuTests : Scene, IDisposable {
 		EasySave.save(new[] { "Ann" }, "PlayerList", EasySave.Mode.Overwrite);
 		MainMenu m = Open();
 		Key("return");
+		Key("return"); Wait(0.1f); // an empty name starts nothing
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Engine.Type("Bo b!é"); Engine.Step();
-		Engine.Type("\b"); Engine.Step();
+		Key("backspace");
 		Assert.Equal("Bo ", m.inputTM.text);
 		Engine.Type(new string('x', 30)); Engine.Step();
 		Assert.Equal(20, m.inputTM.text.Length);
-		Engine.Type("\r"); Wait(0.1f);
+		Key("return"); Wait(0.1f);
 		Assert.Equal("PREQUEL", Application.loadedLevelName);
 		Load("MainMenu");
 		Key("return");
@@ -128,6 +130,7 @@ public class MenuTests : Scene, IDisposable {
 		Assert.Equal(new[] { "Ann", "Bob" }, EasySave.loadStringArray("PlayerList"));
 		Key("space"); Wait(0.1f);
 		Assert.Equal("PREQUEL", Application.loadedLevelName);
+		MainScript.playerName = ""; // a new run: only the prefs name Bob
 		Load("MainMenu");
 		Assert.Equal("Welcome Bob, press any key to continue...", Menu.anykeyTM.text);
 		Assert.Equal(0, Selected(Menu)); // Bob can continue at AIR

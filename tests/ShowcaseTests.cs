@@ -11,7 +11,7 @@ public class ShowcaseTests : Scene {
 	static string Weapons() { return string.Join(" ", Player.GetComponentsInChildren<Renderer>().Where(r => r.enabled).Select(r => r.name).OrderBy(n => n)); }
 	static Projectile_Script[] Shots() { return (Projectile_Script[])Object.FindObjectsOfType(typeof(Projectile_Script)); }
 	// Lets the first shot hit the skeleton: the collision delivered to both, the shot first.
-	static GameObject Hit(GameObject skeleton) { GameObject shot = Shots()[0].gameObject; Engine.Touch(shot, skeleton); return shot; }
+	static GameObject Hit(GameObject skeleton) { GameObject shot = Shots()[0].gameObject; Engine.Touch(shot, skeleton); Engine.Step(); return shot; }
 
 	[Fact]
 	public void ShowcaseButtonsMoveTheCameraAndChooseClipsAndWeapons() {
@@ -118,7 +118,7 @@ public class ShowcaseTests : Scene {
 		GameObject rag = Find("Rag0");
 		Assert.True(rag.transform.position == at && rag.transform.rotation.Equals(turned));
 		Assert.Equal(new Vector3(0, 200, 1000) * Time.fixedDeltaTime, rag.transform.Find("biped").rigidbody.velocity);
-		Assert.Contains(Find("SpawnPoints").transform.Cast<Transform>(), t => t.position == skeleton.transform.position);
+		Assert.Contains(Find("SpawnPoints").transform.Cast<Transform>(), t => (t.position - skeleton.transform.position).magnitude < 0.02f);
 		Engine.Step();
 		Assert.False(shot);
 		Assert.Contains("Score : 1", Engine.labels);

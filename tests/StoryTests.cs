@@ -8,7 +8,7 @@ public class StoryTests : Scene {
 	// A play level, run in real seconds (the level speeds time up to 1.2).
 	static void Level() { Load("S1L1"); Time.timeScale = 1; }
 	// The player comes into (and leaves) the level's zone NAME.
-	static void Touch(string zone) { Engine.Touch(Find(zone), Find("Element")); }
+	static void Touch(string zone) { Engine.Touch(Find(zone), Find("Element")); Engine.Step(); }
 	static void Leave(string zone) { Engine.Leave(Find(zone), Find("Element")); }
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, actual.ToString()); }
 	static GUITexture[] Boards() { return System.Array.ConvertAll(Object.FindObjectsOfType(typeof(GUITexture)), o => (GUITexture)o); }

@@ -142,6 +142,9 @@ public class MainMenu : MonoBehaviour
 		MainScript.CameraFade(0,2);
 		
 		
+		//the offline version's player, whose level continue shows
+		if(MainScript.steam == false && PlayerPrefs.GetString("playername") != string.Empty)
+			MainScript.playerName = PlayerPrefs.GetString("playername");
 		//if there is a value in continue, show the continue button
 		if(PlayerPrefs.GetString("currentlevel" + MainScript.playerName) == "MainMenu" || PlayerPrefs.GetString("currentlevel" + MainScript.playerName) == string.Empty)
 		{
@@ -164,7 +167,6 @@ public class MainMenu : MonoBehaviour
 			}
 			else
 			{
-				MainScript.playerName = PlayerPrefs.GetString("playername");
 				anykeyTM.text = "Welcome " + MainScript.playerName + ", press any key to continue...";
 				Debug.Log("Playername: " + PlayerPrefs.GetString("playername"));
 				//selected button = 0

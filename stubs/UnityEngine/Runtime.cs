@@ -3,6 +3,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -18,7 +20,7 @@ namespace UnityEngine {
 		static string pendingLevel;
 		static float fixedAccumulator;
 		internal static List<string> levels = new List<string>();
-		static List<KeyValuePair<GameObject, GameObject>> contacts = new List<KeyValuePair<GameObject, GameObject>>();
+		static List<KeyValuePair<GameObject, GameObject>> contacts = new List<KeyValuePair<GameObject, GameObject>>(), entering = new List<KeyValuePair<GameObject, GameObject>>();
 		static GameObject hovered;
 		public static List<string> log = new List<string>();
 		public static List<string> labels = new List<string>();
@@ -26,7 +28,7 @@ namespace UnityEngine {
 		public static Action<string> onLog = Console.WriteLine;
 
 		public static void Reset() {
-			objects.Clear(); contacts.Clear(); hovered = null; destroyQueue.Clear(); routines.Clear(); loads.Clear(); resources.Clear(); builders.Clear(); levels.Clear(); log.Clear(); labels.Clear();
+			objects.Clear(); contacts.Clear(); entering.Clear(); hovered = null; destroyQueue.Clear(); routines.Clear(); loads.Clear(); resources.Clear(); builders.Clear(); levels.Clear(); log.Clear(); labels.Clear();
 			quit = false; pendingLevel = null; fixedAccumulator = 0; building = 0;
 			Time.Reset(); Input.Reset(); GUI.clicks.Clear(); GUI.pending.Clear(); PlayerPrefs.DeleteAll(); Application.loadedLevelName = "";
 			Random.seed = 0; Screen.Reset(); QualitySettings.Reset(); Physics.Reset(); AudioListener.ResetVolume();
@@ -66,6 +68,8 @@ namespace UnityEngine {
 				Run("FixedUpdate");
 				contacts.RemoveAll(c => !c.Key || !c.Value || !c.Key.activeInHierarchy || !c.Value.activeInHierarchy);
 				foreach (KeyValuePair<GameObject, GameObject> c in contacts.ToList()) if (!Jointed(c.Key, c.Value) && !Jointed(c.Value, c.Key)) Contact(c.Key, c.Value, "Stay");
+				foreach (KeyValuePair<GameObject, GameObject> c in entering.ToList()) if (c.Key && c.Value) { contacts.Add(c); Contact(c.Key, c.Value, "Enter"); }
+				entering.Clear();
 				ResumeRoutines(r => r.wait is WaitForFixedUpdate);
 			}
 			Run("Update");
@@ -91,10 +95,12 @@ namespace UnityEngine {
 		// Delivers a physics or mouse message (OnTriggerEnter, OnCollisionEnter, OnMouseDown ...) as the physics engine would.
 		public static void Deliver(GameObject to, string message, object arg) { to.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver); }
 
-		// Physics as the host plays it: other comes into contact with go (Enter now, Stay at each fixed step) until Leave (Exit).
+		// Physics as the host plays it: other comes into contact with go (Enter at the next fixed step after the scripts' FixedUpdate,
+		// Stay at each fixed step after that) until Leave (Exit).
 		// Both get OnTrigger* with the other's collider when either collider is a trigger, else OnCollision* naming the other.
-		public static void Touch(GameObject go, GameObject other) { contacts.Add(new KeyValuePair<GameObject, GameObject>(go, other)); Contact(go, other, "Enter"); }
+		public static void Touch(GameObject go, GameObject other) { entering.Add(new KeyValuePair<GameObject, GameObject>(go, other)); }
 		public static void Leave(GameObject go, GameObject other) {
+			entering.RemoveAll(c => c.Key == go && c.Value == other);
 			if (contacts.RemoveAll(c => c.Key == go && c.Value == other) > 0 && go && other) Contact(go, other, "Exit");
 		}
 		static void Contact(GameObject a, GameObject b, string phase) {
@@ -110,6 +116,16 @@ namespace UnityEngine {
 			if (hovered != go) Deliver(go, "OnMouseEnter", null);
 			hovered = go;
 			Deliver(go, "OnMouseDown", null);
+		}
+
+		// The prefs kept on disk between runs, as Unity's player keeps them: a line a key, "KEY<tab>int|float|string<tab>VALUE".
+		public static void LoadPrefs(string file) {
+			if (!File.Exists(file)) return;
+			foreach (string[] f in File.ReadAllLines(file).Select(l => l.Split(new[] { '\t' }, 3)))
+				PlayerPrefs.prefs[f[0]] = f[1] == "int" ? int.Parse(f[2], CultureInfo.InvariantCulture) : f[1] == "float" ? (object)float.Parse(f[2], CultureInfo.InvariantCulture) : f[2];
+		}
+		public static void SavePrefs(string file) {
+			File.WriteAllLines(file, PlayerPrefs.prefs.Select(p => p.Key + "\t" + (p.Value is int ? "int" : p.Value is float ? "float" : "string") + "\t" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
 		}
 
 		internal static int NextOrder() { return order++; }
@@ -253,7 +269,8 @@ namespace UnityEngine {
 		internal static void Release(string name) { name = name.ToLowerInvariant(); if (held.Remove(name)) nextUp.Add(name); }
 		internal static void BeginFrame() {
 			down = nextDown; up = nextUp; nextDown = new HashSet<string>(); nextUp = new HashSet<string>();
-			inputString = typed; typed = "";
+			// Return and the keypad's Enter put "\n", Backspace "\b", as Unity's inputString holds them.
+			inputString = typed + (down.Contains("return") || down.Contains("enter") ? "\n" : "") + (down.Contains("backspace") ? "\b" : ""); typed = "";
 		}
 		internal static void EndFrame() { foreach (string n in releaseAfterFrame) Release(n); releaseAfterFrame.Clear(); }
 		static string Name(KeyCode key) {
@@ -308,7 +325,7 @@ namespace UnityEngine {
 	}
 
 	public static class PlayerPrefs {
-		static Dictionary<string, object> prefs = new Dictionary<string, object>();
+		internal static Dictionary<string, object> prefs = new Dictionary<string, object>();
 		static T Get<T>(string key, T defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is T ? (T)v : defaultValue; }
 		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
