@@ -15,7 +15,7 @@ public class MechanicsTests : Scene {
 	// Comes into contact: Enter at the next fixed step.
 	static void Touch(string name, GameObject other = null) { Engine.Touch(Find(name), other ?? El); Engine.Step(); }
 	static void Leave(string name, GameObject other = null) { Engine.Leave(Find(name), other ?? El); }
-	// In contact for one fixed step.
+	// In contact for one fixed step after the one it enters at (Enter, one Stay, then Exit).
 	static void Stay(string name, GameObject other = null) { GameObject go = Find(name); Touch(name, other); Engine.Step(); Engine.Leave(go, other ?? El); }
 	static T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
 
