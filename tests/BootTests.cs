@@ -165,7 +165,9 @@ public class BootTests : Scene {
 		music.SendMessage("StartMusic");
 		Assert.True(audio.isPlaying);
 		music.SendMessage("FadeOut");
-		Wait(0.5f);
+		Wait(0.4f);
+		Assert.Equal(0.3f, audio.volume, 2); // from 0.6 to nothing in 0.7 s
+		Wait(0.4f);
 		Assert.Equal(0f, audio.volume);
 	}
 

@@ -235,9 +235,9 @@ public class LevelTests : Scene {
 		Axis("Vertical", -1);
 		Wait(1);
 		Touch("END");
-		List<string> lines = EndLines(14);
+		List<string> lines = EndLines(17);
 		float time = PlayerPrefs.GetFloat("S1L1");
-		Assert.Equal(new[] { "SOULPART FOUND", "Elements lost: 0", "Lost sparks recovered: 0 / 2", "Gold Flag Awarded", "Time: " + time, "Press enter to continue" }, lines);
+		Assert.Equal(new[] { "SOULPART FOUND", "Racemode unlocked", "Elements lost: 0", "Lost sparks recovered: 0 / 2", "Gold Flag Awarded", "Time: " + time, "Press enter to continue" }, lines);
 		Near(1.2f, time, 0.1f);
 		Assert.Equal("gold", PlayerPrefs.GetString("S1L1flag"));
 		Assert.Same(Player.goldFlag, Player.FlagGO.renderer.material.mainTexture);

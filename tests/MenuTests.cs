@@ -97,7 +97,6 @@ public class MenuTests : Scene, IDisposable {
 		Engine.Tap("return"); Engine.Step(); Engine.Step();
 		AudioSource music = Find("MainMusic").audio;
 		Assert.False(music.isPlaying);
-		Assert.Equal(0f, music.volume);
 		Assert.Equal("LOADING: 20 %", m.loaderTM.text);
 		Wait(0.1f);
 		Assert.Equal("INTRO-VIDEO", Application.loadedLevelName);
@@ -119,15 +118,15 @@ public class MenuTests : Scene, IDisposable {
 		Assert.Equal("Bo ", m.inputTM.text);
 		Engine.Type(new string('x', 30)); Engine.Step();
 		Assert.Equal(20, m.inputTM.text.Length);
-		Key("return"); Wait(0.1f);
+		Key("return"); Key("return"); Wait(0.1f); // Enter confirms the name as the button does; the next key starts
 		Assert.Equal("PREQUEL", Application.loadedLevelName);
-		Load("MainMenu");
-		Key("return");
+		Assert.Equal("AIR", PlayerPrefs.GetString("currentlevelBo xxxxxxxxxxxxxxxxx"));
+		Open(); Key("right"); Key("return"); // past CONTINUE, which the new player has
 		Engine.Type("Bob"); Engine.Step();
 		Click("ConfirmButton");
 		Assert.Equal("Bob", PlayerPrefs.GetString("playername"));
 		Assert.Equal("AIR", PlayerPrefs.GetString("currentlevelBob"));
-		Assert.Equal(new[] { "Ann", "Bob" }, EasySave.loadStringArray("PlayerList"));
+		Assert.Equal(new[] { "Ann", "Bo xxxxxxxxxxxxxxxxx", "Bob" }, EasySave.loadStringArray("PlayerList"));
 		Key("space"); Wait(0.1f);
 		Assert.Equal("PREQUEL", Application.loadedLevelName);
 		MainScript.playerName = ""; // a new run: only the prefs name Bob
@@ -137,7 +136,7 @@ public class MenuTests : Scene, IDisposable {
 		Click("PlayerButton");
 		Assert.Equal("Ann", Menu.playerValueTM.text);
 		Click("PlayerButton");
-		Assert.Equal("Bob", Menu.playerValueTM.text);
+		Assert.Equal("Bo xxxxxxxxxxxxxxxxx", Menu.playerValueTM.text);
 	}
 
 	[Fact]

@@ -129,16 +129,19 @@ public class SteamTests : Scene {
 	}
 
 	[Fact]
-	public void WithNoGhostTheMenuAsksThreeTimesThenShowsNone() {
+	public void NoGhostShowsAtOnceWithNobodyAroundAndAfterThreeTriesPastARunlessEntry() {
 		SteamHost.AddEntry("S1L1", "Alice", 10000, false, null, null); // the player has no entry, so none is around it
 		MainMenu m = Details();
 		Wait(0.4f);
-		Assert.Equal(3, Said("Download error, UGCResult called with empty object"));
+		Assert.Equal(0, Said("Download error, UGCResult called with empty object"));
 		Assert.Equal("No ghost available", Text("DetailsGhostTime"));
 		Assert.Equal("RACE!", m.raceTM.text);
 		Assert.False(File.Exists(Ghost()));
-		SteamHost.AddEntry("S1L1", "Bob", 9000, false, Run, "S1L1.stm");
 		SteamHost.AddEntry("S1L1", Me, 20000, false, null, null);
+		Engine.Tap("escape"); Wait(1);
+		Engine.Deliver(Find("S1L1"), "OnMouseDown", null); Wait(0.4f);
+		Assert.Equal(3, Said("Download error, UGCResult called with empty object")); // Alice ahead has no run
+		SteamHost.AddEntry("S1L1", "Bob", 9000, false, Run, "S1L1.stm");
 		Engine.Tap("escape"); Wait(1);
 		Engine.Deliver(Find("S1L1"), "OnMouseDown", null); Wait(0.4f);
 		Assert.Equal("by: Bob", Text("DetailsGhostName")); // a new search starts over, then asks two places up

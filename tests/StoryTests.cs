@@ -213,13 +213,13 @@ public class StoryTests : Scene {
 		Engine.Tap("h");
 		Engine.Step();
 		Assert.False(Find("SpriteBody").renderer.enabled);
-		Wait(2.1f);
-		Assert.True(Find("SpriteBody").renderer.enabled);
 		Transform replay = Find("Replay").transform;
-		float x = replay.position.x;
-		Wait(0.5f);
-		Assert.InRange(replay.position.x, x + 1, 563);
-		Wait(0.6f);
+		int shown = 0;
+		for (int f = 0; f < 200; f++) {
+			Engine.Step();
+			if (replay.position.x > 0) { shown++; Assert.True(Find("SpriteBody").renderer.enabled); }
+		}
+		Assert.Equal(25, shown); // a step for each of the 25 recorded
 		Assert.Equal(-1000f, replay.position.x);
 	}
 
@@ -276,7 +276,7 @@ public class StoryTests : Scene {
 		Camera view = Find("Viewport").camera;
 		Assert.Equal(new Rect(460f / 1280, 0.25f, 360f / 1280, 0.5f), view.rect);
 		Assert.Equal(0.5f, view.orthographicSize);
-		Assert.Equal(360 - 21.8f, Find("Shade").transform.localEulerAngles.z, 1);
+		Assert.Equal(180 - 21.8f, Find("Shade").transform.localEulerAngles.z, 1); // the sun up and to the right
 		Assert.Equal(Find("Element").transform.position + new Vector3(0, 0, 10), Find("Glow").transform.position);
 		Assert.Equal(name.renderer.bounds.max.x, caret.transform.position.x);
 		Assert.Equal("", caret.text);

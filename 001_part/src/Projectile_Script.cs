@@ -30,13 +30,12 @@ public class Projectile_Script : MonoBehaviour {
 	public virtual void OnCollisionEnter(Collision collision) {
 		if(collision.gameObject.tag == "skeleton") {
 			GameObject RagdollObject = (GameObject) Instantiate(Ragdoll, collision.gameObject.transform.position, collision.gameObject.transform.rotation);
-			// Name uses the score so each ragdoll can be found by path; the score is raised by the
-			// skeleton's own collision handler, so two ragdolls can share a name and Find returns
-			// whichever it meets first.
+			// Name uses the score; the score is raised by the skeleton's own collision handler, so
+			// two ragdolls can share a name, and the body is taken from this ragdoll itself.
 			RagdollObject.name = "Rag"+Character_Script.score;
 			Vector3 ApplyForce = (ImpactForce * transform.forward) + new Vector3(0, UpForce, 0);
 			// The force goes to the "biped" child, which must exist under the ragdoll's root.
-			GameObject RagdollBody = GameObject.Find("/" + RagdollObject.name + "/biped");
+			GameObject RagdollBody = RagdollObject.transform.Find("biped").gameObject;
 			RagdollBody.rigidbody.AddForce (ApplyForce);
 			
 			Destroy(gameObject);

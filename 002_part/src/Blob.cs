@@ -186,6 +186,7 @@ public class Blob : MonoBehaviour {
 		for (int i=0; i<points; i++) {
 			Destroy(pointsGO[i]);
 		}
+		Destroy(centerTransform);
 		Destroy(gameObject);
 	}
 }

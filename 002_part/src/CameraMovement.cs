@@ -83,6 +83,8 @@ public class CameraMovement : MonoBehaviour {
 			extraOffset=Vector3.Lerp(oldExtraOffset, setExtraOffset, offsetTimer/offsetSmoothness);
 			offsetTimer+=Time.deltaTime;
 		}
+		else
+			extraOffset=setExtraOffset;
 		
 		//set camera position:
 		Vector3 from = new Vector3(target.transform.position.x+target.rigidbody.velocity.x,target.transform.position.y+target.rigidbody.velocity.y/2f, transform.position.z) + extraOffset;

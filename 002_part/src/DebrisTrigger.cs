@@ -28,6 +28,9 @@ public class DebrisTrigger : MonoBehaviour {
 	}
 	
 	void Trigger () {
+		// Two bodies can enter in the same step, before the destroy takes effect.
+		if(triggered) return;
+		triggered=true;
 		if(!custom){
 			GameObject debrisEffect = (GameObject) Instantiate(debrisPE, transform.position, Quaternion.identity); 
 			// The effect is turned 90 degrees on y, and directionEulerDegree sets its angle on x.

@@ -467,10 +467,13 @@ public class Element : MonoBehaviour
 		if(tutorial)
 			StartCoroutine(SetTutorialState(1, 3));
 		
-		advancedFireGO = (GameObject)Instantiate(advancedFire, transform.position, Quaternion.identity);
-		advancedFireGO.transform.parent = transform;
-		advancedFireGO.transform.localPosition = new Vector3(0, 0, 5f);
-		advancedFireGO.SendMessage("Emit", false);
+		if(advancedFire != null)
+		{
+			advancedFireGO = (GameObject)Instantiate(advancedFire, transform.position, Quaternion.identity);
+			advancedFireGO.transform.parent = transform;
+			advancedFireGO.transform.localPosition = new Vector3(0, 0, 5f);
+			advancedFireGO.SendMessage("Emit", false);
+		}
 		
 		if(!MainScript.raceMode)
 			PlayerPrefs.SetString("currentlevel" + MainScript.playerName, Application.loadedLevelName);
@@ -785,9 +788,15 @@ public class Element : MonoBehaviour
 					SlowMotion(false);
 				}
 			}
-				//rise slowmotion-power-up
-				else if(slowMotionPower < 1.0f && slowMotionPossible)
-					slowMotionPower += Time.deltaTime / slowMotionPowerupTime;
+				//released: slowmotion ends, rise slowmotion-power-up
+				else if(slowMotionPossible)
+				{
+					slowMotionHelper = false;
+					if(slowMotion)
+						SlowMotion(false);
+					if(slowMotionPower < 1.0f)
+						slowMotionPower += Time.deltaTime / slowMotionPowerupTime;
+				}
 			
 			if(state == "air")
 			{
@@ -1246,7 +1255,7 @@ public class Element : MonoBehaviour
 				break;
 			case "stone":
 				float velLastFrame = rigidbody.velocity.x;
-				rigidbody.velocity += new Vector3(0f, -10f, -velLastFrame / 2f);
+				rigidbody.velocity += new Vector3(-velLastFrame / 2f, -10f, 0f);
 				break;
 			}
 		}
@@ -1498,7 +1507,7 @@ public class Element : MonoBehaviour
 		energy = 100;
 		if(levelName == "AIR")
 			SwitchTo("air");
-		else if(levelName == "ICE" || levelName == "STONE")
+		else if(levelName == "ICE")
 			SwitchTo("air");
 		else
 			SwitchTo("stone");
@@ -1691,6 +1700,8 @@ public class Element : MonoBehaviour
 		float myScore = Mathf.Floor(timer * 1000f)/1000f;
 		
 		string check = EasySave.stringToMD5(MainScript.playerName + "SCORE_SALT_PLACEHOLDER" + myScore);
+		//the flag is written when the end is reached, so it is read before the first wait
+		bool firstFinish = PlayerPrefs.GetString(Application.loadedLevelName + "flag") == string.Empty;
 		
 		if(MainScript.raceMode)
 		{
@@ -1764,7 +1775,7 @@ public class Element : MonoBehaviour
 			endTextGO.SendMessage("AddLine", "Your Best Time: " + PlayerPrefs.GetFloat(Application.loadedLevelName));
 			
 			yield return new WaitForSeconds(3f);
-			float tempF = steamAPI.currentLevelHighScore; 
+			float tempF = steamAPI != null ? steamAPI.currentLevelHighScore : 0; 
 			
 			if((tempF / 1000f) == 0)
 			{
@@ -1830,7 +1841,7 @@ public class Element : MonoBehaviour
 			
 			endTextGO.SendMessage("AddLine", "SOULPART FOUND");
 			
-			if(PlayerPrefs.GetString(Application.loadedLevelName + "flag") == string.Empty)
+			if(firstFinish)
 			{
 				yield return new WaitForSeconds(3);
 				endTextGO.SendMessage("AddLine", "Racemode unlocked");
@@ -2344,6 +2355,8 @@ public class Element : MonoBehaviour
 	
 	void SlowDownSounds()
 	{
+		if(ASses == null)
+			ASses = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
 
 		for(int i = 0; i < ASses.Length; i++)
 		{
@@ -2387,7 +2400,8 @@ public class Element : MonoBehaviour
 	{
 		if(PlayerPrefs.GetString("ACH_goldmedalist")!= "OK")
 		{
-			steamAPI.SetAchievement("ACH_goldmedalist");
+			if(steamAPI != null)
+				steamAPI.SetAchievement("ACH_goldmedalist");
 			PlayerPrefs.SetString("ACH_goldmedalist", "OK");
 		}
 	}
@@ -2396,7 +2410,8 @@ public class Element : MonoBehaviour
 	{
 		if(PlayerPrefs.GetString("ACH_60seconds") != "OK")
 		{
-			steamAPI.SetAchievement("ACH_60seconds");
+			if(steamAPI != null)
+				steamAPI.SetAchievement("ACH_60seconds");
 			PlayerPrefs.SetString("ACH_60seconds", "OK");
 		}
 	}
@@ -2409,7 +2424,8 @@ public class Element : MonoBehaviour
 			Application.loadedLevelName != "STONE" && 
 			Application.loadedLevelName != "ICE")
 		{
-			steamAPI.SetAchievement("ACH_elementalist");
+			if(steamAPI != null)
+				steamAPI.SetAchievement("ACH_elementalist");
 			PlayerPrefs.SetString("ACH_elementalist", "OK");
 		}
 	}
@@ -2419,7 +2435,8 @@ public class Element : MonoBehaviour
 		if(PlayerPrefs.GetString("ACH_schizophrenic") != "OK" && 
 			PlayerPrefs.GetInt("totalswitches") >= 10000)
 		{
-			steamAPI.SetAchievement("ACH_schizophrenic");
+			if(steamAPI != null)
+				steamAPI.SetAchievement("ACH_schizophrenic");
 			PlayerPrefs.SetString("ACH_schizophrenic", "OK");
 		}
 	}
@@ -2431,7 +2448,8 @@ public class Element : MonoBehaviour
 			Debug.Log("total explosions: " + PlayerPrefs.GetInt("totalfire"));
 			if(PlayerPrefs.GetInt("totalfire") >= 1000)
 			{
-				steamAPI.SetAchievement("ACH_pyromaniac");
+				if(steamAPI != null)
+					steamAPI.SetAchievement("ACH_pyromaniac");
 				PlayerPrefs.SetString("ACH_pyromaniac", "OK");
 			}
 		}
@@ -2455,7 +2473,8 @@ public class Element : MonoBehaviour
 			
 			if(lostSparks >= 32)
 			{
-				steamAPI.SetAchievement("ACH_treasurehunter");
+				if(steamAPI != null)
+					steamAPI.SetAchievement("ACH_treasurehunter");
 				PlayerPrefs.SetString("ACH_treasurehunter", "OK");
 				
 				GameObject endTextGO = GameObject.Find("EndText");

@@ -53,6 +53,6 @@ public class JumpPlatform : MonoBehaviour
 	
 	void OnCollisionExit()
 	{
-		contact = true;
+		contact = false;
 	}
 }

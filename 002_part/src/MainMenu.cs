@@ -1091,6 +1091,7 @@ public class MainMenu : MonoBehaviour
 		}
 		//ready to start screen push any button to start game
 		if(readyToStart && Input.anyKeyDown ){
+			readyToStart = false;
 			StartCoroutine(StartGameDelayed("PREQUEL"));
 		}
 		
@@ -1178,14 +1179,14 @@ public class MainMenu : MonoBehaviour
 							if(inputTM.text != string.Empty && inputTM.text != " ")
 							{
 								Debug.Log("User entered his name: " + inputTM.text);
-								StartCoroutine(LoadLevel("PREQUEL"));
+								PressedConfirm();
 							}
 						}
 						else if(inputTM.text.Length < 20 && validChars.Contains(c))
 				            inputTM.text += c;
 					}
 				}
-				if(inputTM.text.Length > 0 && inputTM.text != " ")
+				if(state == 2 && inputTM.text.Length > 0 && inputTM.text != " ")
 				{
 					iTween.MoveTo(confirmGO,iTween.Hash("x",0.38f,"time",1,"islocal",true,"easetype",iTween.EaseType.easeOutQuad));
 				}
@@ -1510,7 +1511,7 @@ public class MainMenu : MonoBehaviour
 		iTween.MoveTo(optionsGO,iTween.Hash("x",-16,"time",1,"easetype",iTween.EaseType.easeOutQuad));
 		iTween.MoveTo(menuBar,iTween.Hash("y",-5,"time",1,"easetype",iTween.EaseType.easeInQuad,"onComplete","SetMouseFree","onCompleteTarget",gameObject));
 		MainScript.showCredits = true;
-		StartCoroutine(Credits());
+		StartCoroutine("Credits");
 		GetResolutions();
 	}
 	
@@ -1838,6 +1839,9 @@ public class MainMenu : MonoBehaviour
 		//fix the replay files in the windows version also
 		EasySave.windowsDataPath = Application.dataPath;
 		EasySave.osxDataPath = Application.dataPath;
+		//no challenge id came back: nothing to upload under
+		if(getCID.error != null)
+			yield break;
 		StartCoroutine(EasySave.uploadFileToWeb("replays/" + level + ".rpl",CID + ".rpl"));
 		StartCoroutine(EasySave.uploadFileToWeb("replays/" + level + ".ext",CID + ".ext"));
 	}
@@ -2121,7 +2125,7 @@ public class MainMenu : MonoBehaviour
 		if(levelNameSelected < maxLevelSelected + 4)
 		{
 			Debug.Log("max level selected:" + maxLevelSelected);
-			if(maxLevelSelected != 15)
+			if(levelNameSelected < 19)
 			{
 				levelNameSelected++;
 			}
@@ -2176,6 +2180,7 @@ public class MainMenu : MonoBehaviour
 		
 	public void MindTreeWebpage()
 	{
-		steamAPI.ShowWebpage("http://musician.example/element4l");
+		if(steamAPI != null)
+			steamAPI.ShowWebpage("http://musician.example/element4l");
 	}
 }

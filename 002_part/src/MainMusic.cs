@@ -114,7 +114,7 @@ public class MainMusic : MonoBehaviour
 	IEnumerator FadeOutCo (){
 		float realTime = Time.realtimeSinceStartup;
 		while (audio.volume > 0){
-			audio.volume -= 0.7f - (Time.realtimeSinceStartup - realTime);
+			audio.volume = Mathf.Min(audio.volume, 0.7f - (Time.realtimeSinceStartup - realTime));
 			yield return null;
 		}
 	}

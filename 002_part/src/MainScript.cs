@@ -53,7 +53,7 @@ public class MainScript : MonoBehaviour
 			 easyMode = true;
 		} else { easyMode = false;
 			if (PlayerPrefs.GetString("difficulty") != "normal"){
-				PlayerPrefs.GetString("difficulty","normal");
+				PlayerPrefs.SetString("difficulty","normal");
 			} 
 		}
 	}

@@ -19,6 +19,7 @@ public class NarLevels : MonoBehaviour
 	private GameObject NarGO;
 	private GameObject NarExtra;
 	private GameObject NarTitle;
+	private bool loading;
 	
 	// Use this for initialization
 	void Start ()
@@ -41,6 +42,9 @@ public class NarLevels : MonoBehaviour
 	//ASYNC LOADER
 	public IEnumerator AsyncLoader (string level) {
 		
+		// A key press and the timeline both come here; the level loads once.
+		if (loading) yield break;
+		loading = true;
 		// With a loader object the level loads asynchronously and shows a percentage, so progress
 		// 0.42 shows "LOADING: 42 %". Without one it loads synchronously.
 		if (loaderGO != null){

@@ -11,6 +11,7 @@ public class NarTextTrigger : MonoBehaviour {
 	private int currentLine = 0;
 	public bool entered = false;
 	public bool oneShot = true;
+	private bool shown = false;
 	
 	public float narTimer= 0.0f;
 	public int timeBetweenLines = 1;
@@ -31,7 +32,7 @@ public class NarTextTrigger : MonoBehaviour {
 	{
 		// Any collider entering resets the stay timer, not only the player.
 		colTimer = 0.0f;
-		if(!entered && !MainScript.raceMode && other.tag == "Player")
+		if(!entered && !(oneShot && shown) && !MainScript.raceMode && other.tag == "Player")
 		{
 			entered = true;
 			// With narTimer 0 the first line shows on entry. Otherwise OnTriggerStay shows it once
@@ -73,6 +74,7 @@ public class NarTextTrigger : MonoBehaviour {
 			if(colTimer > narTimer && entered)
 			{
 				entered = false;
+				shown = true;
 				AddLine(lines[currentLine]);
 				
 				if(currentLine < lines.Length - 1)

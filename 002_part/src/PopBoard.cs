@@ -23,6 +23,8 @@ public class PopBoard{
 	}
 
 	public void FadeOut(){
-		myPB.SendMessage("EndPopBoard");
+		// Another trigger may have destroyed the helper already.
+		if(myPB != null)
+			myPB.SendMessage("EndPopBoard");
 	}
 }

@@ -34,8 +34,9 @@ public class PopBoardTrigger : MonoBehaviour {
 		}
 	}
 	
-	void OnTriggerExit(){
-		// With destroy set, the trigger fires once only; otherwise it rearms on exit.
+	void OnTriggerExit(Collider other){
+		// With destroy set, the trigger fires once only; otherwise it rearms when the player leaves.
+		if(other.tag == "Player")
 		if(destroy)
 			GameObject.Destroy(this.gameObject);
 		else entered = false;

@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 using UnityEngine;
 
 /// <summary>
-/// Stores any XmlSerializer-compatible object in PlayerPrefs as an ASCII XML string under the given
+/// Stores any XmlSerializer-compatible object in PlayerPrefs as a UTF-8 XML string under the given
 /// key.
 /// </summary>
 public class Prefs {
@@ -12,7 +12,7 @@ public class Prefs {
   using (var stream = new MemoryStream())
   {
    serializer.Serialize(stream, instance);
-   PlayerPrefs.SetString(name, System.Text.Encoding.ASCII.GetString(stream.ToArray()));
+   PlayerPrefs.SetString(name, System.Text.Encoding.UTF8.GetString(stream.ToArray()));
   }
  }
 
@@ -24,7 +24,7 @@ public class Prefs {
    return default(T);
 
   var serializer = new XmlSerializer(typeof(T));
-  using (var stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(PlayerPrefs.GetString(name))))
+  using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(PlayerPrefs.GetString(name))))
    return (T)serializer.Deserialize(stream);
  }
 }

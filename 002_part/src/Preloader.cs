@@ -23,7 +23,7 @@ public class Preloader : MonoBehaviour
 	void Update ()
 	{
 		
-		if (Input.anyKeyDown){
+		if (Input.anyKeyDown && async == null){
 			MainScript.CameraFade(-100,1);
 			StartCoroutine("LoadLevel",levelToPreload);
 		}
@@ -36,6 +36,7 @@ public class Preloader : MonoBehaviour
 	public IEnumerator AutoLoad(){
 		
 		yield return new WaitForSeconds(10);
+		if (async != null) yield break;
 		MainScript.CameraFade(-100,1);
 		StartCoroutine("LoadLevel",levelToPreload);
 	}

@@ -27,8 +27,8 @@ public class Roper : MonoBehaviour
 	private Vector3 ropeSegmentScale;
 	private Vector3 ropeVector;
 	
-	public static Vector3[] newPos;
-	public static Vector3[] newRot;
+	public Vector3[] newPos;
+	public Vector3[] newRot;
 	
 	//create rope
 	public void CreateRope()
@@ -132,9 +132,8 @@ public class Roper : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Saves the positions and angles of the first ropeSegments objects tagged "rope" into statics.
-	/// LoadTransforms writes them back by index, so both searches must return the same objects in
-	/// the same order.
+	/// Saves the positions and angles of this rope's first ropeSegments segments. LoadTransforms
+	/// writes them back by index.
 	/// </summary>
 	public void SaveTransforms()
     {
@@ -142,7 +141,7 @@ public class Roper : MonoBehaviour
         newRot = new Vector3[ropeSegments];
         GameObject[] ropes = new GameObject[ropeSegments];
 		
-        ropes = GameObject.FindGameObjectsWithTag("rope");
+        for (int i=0; i< ropeSegments; i++) ropes[i] = transform.GetChild(i).gameObject;
 		
         for (int i=0; i< ropeSegments; i++){
         newPos[i] = ropes[i].transform.position;
@@ -153,7 +152,7 @@ public class Roper : MonoBehaviour
 	public void LoadTransforms()
     {
         GameObject[] ropes = new GameObject[ropeSegments];
-        ropes = GameObject.FindGameObjectsWithTag("rope");
+        for (int i = 0; i < ropeSegments; i++) ropes[i] = transform.GetChild(i).gameObject;
 
         for (int i = 0; i < ropeSegments; i++){
         ropes[i].transform.position = newPos[i];

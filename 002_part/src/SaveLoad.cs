@@ -37,11 +37,13 @@ public class SaveData : ISerializable
 public class SaveLoad
 {
 	public static string levelName = string.Empty;
+	// The replay that Save writes and Load reads into.
+	public static SaveData data = new SaveData();
     /// <summary>
     /// Built once when the class initialises, from the levelName at that moment. Later changes to
     /// levelName do not alter it.
     /// </summary>
-    public static string currentFilePath = Application.dataPath + levelName + ".drk";
+    public static string currentFilePath = Application.dataPath + "/" + levelName + ".drk";
 	
     public static void Save()
     {
@@ -50,7 +52,6 @@ public class SaveLoad
 	
     public static void Save(string filePath)
     {
-        SaveData data = new SaveData();
 		// FileMode.Create overwrites an existing file.
 		Stream stream = File.Open(filePath, FileMode.Create);
         BinaryFormatter bformatter = new BinaryFormatter(); 
@@ -66,13 +67,13 @@ public class SaveLoad
 	
     public static void Load(string filePath)
     {
-        SaveData data = new SaveData();
 		// Throws if the file does not exist.
-		Stream stream = File.Open(filePath, FileMode.Open);
+		using (Stream stream = File.Open(filePath, FileMode.Open)) {
         BinaryFormatter bformatter = new BinaryFormatter();
         bformatter.Binder = new VersionDeserializationBinder();
         data = (SaveData)bformatter.Deserialize(stream);
         stream.Close();	
+		}
 		Debug.Log("x2:" + data.replayTransform[0].x);
     }
 }

@@ -141,6 +141,8 @@ public class SaveReplay : MonoBehaviour {
 		Debug.Log("Starting record");
 
 		hintTimer = 0;
+		hintTransform.Clear();
+		hintExtra.Clear();
 
 		hintRecording = true;
 
@@ -404,10 +406,7 @@ public class SaveReplay : MonoBehaviour {
                 }
 
 
-                if (fixedCounter % 2 == 0)
-                {
-                    hintTimer++;
-                }
+                hintTimer++;
             }
             else
             {
@@ -540,11 +539,13 @@ public class SaveReplay : MonoBehaviour {
 
 					if (File.Exists (Application.dataPath + "/replays/"+Application.loadedLevelName + ".dat")) {
 
-						Stream stream = File.Open(Application.dataPath + "/replays/"+Application.loadedLevelName + ".dat", FileMode.Open);
+						ReplayData replayData;
+						using (Stream stream = File.Open(Application.dataPath + "/replays/"+Application.loadedLevelName + ".dat", FileMode.Open)) {
 						BinaryFormatter bformatter = new BinaryFormatter();
 
-						ReplayData replayData = bformatter.Deserialize (stream) as ReplayData;
+						replayData = bformatter.Deserialize (stream) as ReplayData;
 						stream.Close();
+						}
 						savedReplayTransform = replayData.GetReplayTransform ();
 						savedReplayExtra = replayData.GetReplayExtra ();
 
@@ -566,10 +567,12 @@ public class SaveReplay : MonoBehaviour {
 
 			if (File.Exists (Application.dataPath + "/replays/"+Application.loadedLevelName.ToLower() + ".gho")) {
 				
-				Stream stream = File.Open(Application.dataPath + "/replays/"+Application.loadedLevelName.ToLower() + ".gho", FileMode.Open);
+				ReplayData replayData;
+				using (Stream stream = File.Open(Application.dataPath + "/replays/"+Application.loadedLevelName.ToLower() + ".gho", FileMode.Open)) {
 				BinaryFormatter bformatter = new BinaryFormatter();
-				ReplayData replayData = bformatter.Deserialize (stream) as ReplayData;
+				replayData = bformatter.Deserialize (stream) as ReplayData;
 				stream.Close();
+				}
 				savedGhostTransform = replayData.GetReplayTransform ();
 				savedGhostExtra = replayData.GetReplayExtra ();
 

@@ -24,7 +24,7 @@ public class Shadow : MonoBehaviour {
 
 		Vector3 direction = transform.position - sunGO.transform.position;
 
-		float theta = 360/(2*Mathf.PI)  * Mathf.Atan(-direction.y/direction.x); //rearranged this to solve for theta;
+		float theta = 360/(2*Mathf.PI)  * Mathf.Atan2(-direction.y, direction.x); //rearranged this to solve for theta;
 		
 		transform.localEulerAngles = new Vector3(0,0,theta+offset);
 		

@@ -78,8 +78,9 @@ public class Stats : MonoBehaviour {
         int sizeBuffer = data.Length;
 
 
+        GCHandle pinned = GCHandle.Alloc(data, GCHandleType.Pinned);
         try {
-            IntPtr buffer = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
+            IntPtr buffer = pinned.AddrOfPinnedObject();
 
             if (cloud.Write(fileName, buffer, sizeBuffer)) {
                 Debug.Log("Success writing to cloud!");
@@ -90,6 +91,7 @@ public class Stats : MonoBehaviour {
                 Debug.Log("Failure writing to cloud!");
             }
         } finally {
+            pinned.Free();
         }
     }
 
@@ -228,7 +230,16 @@ public class Stats : MonoBehaviour {
         additional[0] = 0;
 
         LeaderboardEntry lEntry;
-        stats.GetDownloadedLeaderboardEntry(value.Entries, 0, out lEntry, additional); // index 0 since we only request the global highscore - use DataRequest.GlobalAroundUser, 1, 2 to get the score closest to the user
+        bool found = stats.GetDownloadedLeaderboardEntry(value.Entries, 0, out lEntry, additional); // index 0 since we only request the global highscore - use DataRequest.GlobalAroundUser, 1, 2 to get the score closest to the user
+        // No entry came back (an empty board): there is no ghost to fetch.
+        if (!found && getGhost && Application.loadedLevelName == "MainMenu") {
+            if (myMainMenu == null) {
+                myMainMenu = GameObject.Find("MainMenuScript").GetComponent<MainMenu>();
+            }
+            myMainMenu.EmptyReplay();
+            getGhost = false;
+            return;
+        }
         if (globalLeaderboards) {
             Debug.Log("Current Global highscore: " + lEntry.Score + "by " + friends.GetFriendPersonaName(lEntry.User));
         } else {
@@ -286,11 +297,13 @@ public class Stats : MonoBehaviour {
                     myMainMenu = GameObject.Find("MainMenuScript").GetComponent<MainMenu>();
                 }
                 myMainMenu.ReplayDownloaded(true);
-                // Cleared only after a successful write; if the write throws, getGhost stays set.
                 getGhost = false;
 
             } catch (Exception e) {
+                // The ghost could not be written: the menu shows the last one, if any.
                 Debug.Log(e);
+                myMainMenu.ReplayDownloaded(false);
+                getGhost = false;
             }
         } else {
             Debug.Log("Download error, UGCResult called with empty object");

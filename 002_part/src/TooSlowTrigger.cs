@@ -44,8 +44,8 @@ public class TooSlowTrigger : MonoBehaviour {
 	}
 	
 	
-	void OnTriggerExit () {
-		if(myPB!=null && !okToCreatePop){
+	void OnTriggerExit (Collider other) {
+		if(other.tag == "Player" && myPB!=null && !okToCreatePop){
 			myPB.FadeOut();
 			okToCreatePop = true;
 		}

@@ -19,7 +19,7 @@ public class Wobble : MonoBehaviour {
 		// 0.001 after about 50 steps.
 		if(remainingWobble > 0.001f){
 			remainingWobble = Mathf.Lerp(remainingWobble, 0, wobbleDamp);
-			float newScale = initScale.x + Mathf.Sin(Time.time * wobbleSpeed) * remainingWobble;
+			float newScale = initScale.y + Mathf.Sin(Time.time * wobbleSpeed) * remainingWobble;
 			
 			transform.localScale = new Vector3(initScale.x, newScale, initScale.z);
 		}

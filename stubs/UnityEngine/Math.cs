@@ -160,10 +160,12 @@ public static class Mathf {
 	public const float Rad2Deg = 180f / PI;
 
 	public static float Abs(float f) { return Math.Abs(f); }
+	public static float Min(float a, float b) { return Math.Min(a, b); }
 	public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 	public static float Sin(float f) { return (float)Math.Sin(f); }
 	public static float Cos(float f) { return (float)Math.Cos(f); }
 	public static float Atan(float f) { return (float)Math.Atan(f); }
+	public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 	public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 	public static float Floor(float f) { return (float)Math.Floor(f); }
 	// Halves go to the even neighbour, as Unity's Round does.
