@@ -71,12 +71,14 @@ public class BootTests : Scene {
 		CC_BrightnessContrastGamma screen = Camera.main.GetComponent<CC_BrightnessContrastGamma>();
 		List<double> scales = new List<double>();
 		for (int i = 0; i < 10 && Level == "preloader"; i++) {
+			if (i == 1) Engine.Tap("return"); // a second key loads nothing more
 			Engine.Step();
 			scales.Add(Math.Round(bar.localScale.x, 3));
 		}
 		Assert.Equal("MainMenu", Level);
 		Assert.Equal(new double[] { 0, 2, 4, 6, 8 }, scales);
 		Assert.True(screen.brightness < 0);
+		Assert.Single(Engine.log, "Loading level");
 	}
 
 	[Fact]

@@ -12,18 +12,21 @@ public class Pair { public string Name; public int Score; }
 public class HelperTests : Scene {
 	[Fact]
 	public void PrefsRoundTripsAnObjectAndMissesUnsavedKeys() {
-		Prefs.Save("best", new Pair { Name = "ann", Score = 7 });
+		Prefs.Save("best", new Pair { Name = "Zoë", Score = 7 });
 		Pair back = Prefs.Load<Pair>("best");
-		Assert.Equal(("ann", 7), (back.Name, back.Score));
+		Assert.Equal(("Zoë", 7), (back.Name, back.Score));
 		Assert.Null(Prefs.Load<Pair>("never"));
 	}
 
 	[Fact]
 	public void SaveLoadRoundTripsAndItsBinderAllowsOnlySaveData() {
 		string path = Path.Combine(Application.dataPath, "S1L1.drk");
+		SaveLoad.data = new SaveData { replayTransform = new[] { new Vector3(1.5f, 2, 0) }, replayExtra = new[] { "fire" } };
 		SaveLoad.Save(path);
+		SaveLoad.data = new SaveData();
 		SaveLoad.Load(path);
-		Assert.Equal("x2:0", Engine.log.Last());
+		Assert.Equal("x2:1.5", Engine.log.Last());
+		Assert.Equal("fire", SaveLoad.data.replayExtra[0]);
 		Assert.ThrowsAny<IOException>(() => SaveLoad.Load(path + ".missing"));
 
 		VersionDeserializationBinder binder = new VersionDeserializationBinder();

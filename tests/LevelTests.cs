@@ -45,6 +45,9 @@ public class LevelTests : Scene {
 		MainScript.raceMode = true;
 		Load("ICE"); Assert.Equal("air", Element.state);
 		Assert.Equal("AIR", Current);
+		MainScript.advancedGraphics = false; // no fire prefab: the level still starts with its menu buttons
+		Load("S1L2");
+		Assert.True(Find("RestartButton").GetComponent<Button>().menuButton);
 	}
 
 	[Fact]
@@ -316,9 +319,27 @@ public class LevelTests : Scene {
 		Engine.Press("space"); Engine.Step();
 		Assert.Equal(0.6f, Time.timeScale);
 		Near(0.5f, music.pitch);
-		Wait(3.5f);
+		Engine.Release("space"); Engine.Step();
 		Assert.Equal(1.2f, Time.timeScale);
 		Near(1, music.pitch);
+		Engine.Press("space"); Wait(3.5f);
+		Assert.Equal(1.2f, Time.timeScale); // used up while held
+		Engine.Release("space"); Wait(1);
+		Engine.Press("space"); Engine.Step();
+		Assert.Equal(0.6f, Time.timeScale); // what rose since slows again
+	}
+
+	[Fact]
+	public void WithoutTheStatsObjectALevelAndARaceStillEnd() {
+		MainScript.steam = false;
+		foreach (bool race in new[] { false, true }) {
+			MainScript.raceMode = race;
+			Engine.LoadLevel("S1L1"); Object.DestroyImmediate(GameObject.FindWithTag("steamstats")); Engine.Step();
+			Axis("Vertical", -1); Wait(1);
+			Touch("END");
+			Assert.Contains(race ? "Connection problem" : "Press enter to continue", EndLines(25));
+		}
+		Assert.DoesNotContain(Engine.log, l => l.Contains("Exception"));
 	}
 
 	[Fact]

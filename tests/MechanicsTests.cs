@@ -57,6 +57,10 @@ public class MechanicsTests : Scene {
 		Near(1 + 2 * Mathf.Sin(Time.time), sin.position.y);
 		Near(4, jump.position.y, 0.01f); Near(-1.275f, fall.transform.position.y);
 		Element.state = "stone"; Wait(1); Near(3.5f, jump.position.y, 0.01f);
+		Leave("JumpPlatform"); Element.state = "ice"; Wait(1); Near(3.5f, jump.position.y, 0.01f); // left: it sinks no more
+		Transform wide = On<Wobble>("Wide").transform; wide.localScale = new Vector3(2, 1, 1);
+		Engine.Step(); wide.SendMessage("StartWobble"); Wait(2);
+		Near(1, wide.localScale.y, 0.01f);
 		Assert.InRange(lift.localPosition.y, 2, 2.03f);
 		Near(1, wob.localScale.y, 0.002f);
 		rot.localEulerAngles = Vector3.zero; Wait(0.5f); Near(45, rot.localEulerAngles.z, 0.01f);
@@ -102,6 +106,11 @@ public class MechanicsTests : Scene {
 		seg[2].position = new Vector3(9, 9, 0); seg[2].localEulerAngles = Vector3.zero;
 		roper.LoadTransforms();
 		Assert.Equal(new Vector3(255, 8, 0), seg[2].position); Near(90, seg[2].localEulerAngles.z);
+		Roper other = On<Roper>("Other"); other.CreateRope(); // a second rope keeps its own
+		Transform o = other.transform.GetChild(2); Vector3 at = o.position;
+		other.SaveTransforms(); roper.SaveTransforms();
+		o.position = Vector3.zero; other.LoadTransforms();
+		Assert.Equal(at, o.position);
 		// The anchor takes a segment it touches only as fire.
 		Element.state = "air"; Engine.Touch(seg[1].gameObject, anchor); Engine.Step(); Engine.Leave(seg[1].gameObject, anchor);
 		Assert.Same(seg[0].rigidbody, h1[0].connectedBody);

@@ -103,6 +103,10 @@ public class MenuTests : Scene, IDisposable {
 		Load("MainMenu");
 		Key("return"); Key("return"); Wait(0.1f);
 		Assert.Equal("PREQUEL", Application.loadedLevelName);
+		foreach (string level in Scenes.raceLevels.Take(15)) PlayerPrefs.SetString(level + "flag", "gold");
+		m = Open(); Key("return");
+		for (int i = 0; i < 20; i++) m.StartingLevelUp(); // the button beside the start level
+		Assert.Equal("S4L4", m.startingLevelValueTM.text);
 	}
 
 	[Fact]
@@ -137,6 +141,7 @@ public class MenuTests : Scene, IDisposable {
 		Assert.Equal("Ann", Menu.playerValueTM.text);
 		Click("PlayerButton");
 		Assert.Equal("Bo xxxxxxxxxxxxxxxxx", Menu.playerValueTM.text);
+		Menu.MindTreeWebpage(); // the options' webpage: offline there is no overlay to open
 	}
 
 	[Fact]

@@ -126,6 +126,11 @@ public class SteamTests : Scene {
 		Assert.Equal(Run, File.ReadAllBytes(Ghost()));
 		Assert.Equal("RACE!", m.raceTM.text);
 		Assert.Equal("Alice", PlayerPrefs.GetString("S1L1gtbname"));
+		Engine.Tap("escape"); Wait(1);
+		Directory.Delete(Application.dataPath + "/replays", true); // the ghost can't be written
+		Engine.Deliver(Find("S1L1"), "OnMouseDown", null); Wait(0.4f);
+		Assert.False(Steam().getGhost);
+		Assert.Equal("Last ghost downloaded: 10", Text("DetailsGhostTime"));
 	}
 
 	[Fact]

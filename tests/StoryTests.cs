@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -89,6 +90,9 @@ public class StoryTests : Scene {
 		Assert.Equal("INTRO-VIDEO", Application.loadedLevelName);
 		Wait(1.2f);
 		Assert.Equal("S1L1", Application.loadedLevelName);
+		Load("HEART");
+		Engine.Tap("space"); Engine.Step(); Engine.Tap("space"); Wait(0.5f); // two keys load the level once
+		Assert.Equal(2, Engine.log.Count(l => l == "Setting leaderboard:S2L1")); // the first from the timeline above
 	}
 
 	[Fact]
@@ -142,12 +146,22 @@ public class StoryTests : Scene {
 			Wait(1);
 			Assert.Equal("Let it carry you.", Line(nar, 0).text);
 		}
+		// One shot: told on the first stay only.
+		zone.oneShot = true;
+		Leave("Narration"); Touch("Narration"); Wait(1.6f);
+		TextMesh last = Line(nar, 0);
+		Leave("Narration"); Touch("Narration"); Wait(0.6f);
+		Assert.Same(last, Line(nar, 0));
 	}
 
 	[Fact]
 	public void HelpBoardsShowToThePlayerAndFade() {
 		Level();
 		PopBoardTrigger board = Find("Board").GetComponent<PopBoardTrigger>();
+		GameObject rock = new GameObject("Rock");
+		rock.AddComponent<SphereCollider>();
+		Engine.Touch(board.gameObject, rock); Engine.Step(); Engine.Leave(board.gameObject, rock); Engine.Step();
+		Assert.True(board != null); // only the player's leaving uses the trigger up
 		board.destroy = false;
 		MainScript.raceMode = true;
 		Touch("Board");
@@ -210,6 +224,10 @@ public class StoryTests : Scene {
 		Wait(1.1f);
 		Touch("Help");
 		Assert.Single(Boards());
+		Touch("Board"); Leave("Help"); // the entry board clears the help board
+		Touch("Help");
+		Assert.Single(Boards());
+		Assert.DoesNotContain(Engine.log, l => l.Contains("no receiver"));
 		Engine.Tap("h");
 		Engine.Step();
 		Assert.False(Find("SpriteBody").renderer.enabled);
