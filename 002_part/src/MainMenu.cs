@@ -1267,7 +1267,8 @@ public class MainMenu : MonoBehaviour
 				}
 				else if(selectedButton == 41){
 					
-					steamAPI.ShowLeaderBoardOverlay(currentLevelSelected);
+					if(steamAPI != null)
+						steamAPI.ShowLeaderBoardOverlay(currentLevelSelected);
 				}
 				else if(selectedButton == 42){
 					CloseRaceDetails();
