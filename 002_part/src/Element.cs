@@ -341,10 +341,10 @@ public class Element : MonoBehaviour
 			advancedStone = Resources.Load("rock3D") as GameObject;
 		}
 		
-		FPSHUD = (GameObject)(Instantiate(((GameObject)Resources.Load("FPSHUD")) as GameObject, new Vector3(.95f, .02f, 0), Quaternion.identity));
+		FPSHUD = (GameObject)Instantiate(Resources.Load("FPSHUD"), new Vector3(.95f, .02f, 0), Quaternion.identity);
 		FPSHUD.active = false;
 		
-		frenzyLens =(GameObject)Instantiate(((GameObject)Resources.Load("FrenzyLens")));
+		frenzyLens =(GameObject)Instantiate(Resources.Load("FrenzyLens"));
 		frenzyLens.transform.parent = transform;
 		frenzyLens.transform.localPosition = new Vector3(0, 0, -1);
 		frenzyLens.active = false;
@@ -356,8 +356,7 @@ public class Element : MonoBehaviour
 		mySunshafts.sunShaftBlurRadius = 1.6f;
 		mySunshafts.sunShaftIntensity = 1.6f;
 		
-		GameObject t = (GameObject)Resources.Load("Timer");
-		GameObject go = (GameObject)(Instantiate(t));
+		GameObject go = (GameObject)Instantiate(Resources.Load("Timer"));
 		go.transform.parent = Camera.main.transform;
 		go.transform.localPosition = new Vector3(25, 12, 4);
 		timerTM = go.GetComponent<TextMesh>();
@@ -406,13 +405,11 @@ public class Element : MonoBehaviour
 		
 		elementsLost = 0;
 		
-		aSources = new AudioSource[5];
-		
 		aSources = GetComponents<AudioSource>();
 		ASStone = aSources[0];
 		ASIce = aSources[1];
 		ASFire = aSources[2];
-		ASMain = aSources[3] as AudioSource;
+		ASMain = aSources[3];
 		ASWater = aSources[4];
 		
 		state = string.Empty;
@@ -633,11 +630,10 @@ public class Element : MonoBehaviour
 			
 			if(Input.GetKeyDown("m"))
 			{
-				GameObject tempGO = musicGO;
-				if(tempGO.audio.volume == 1)
-					tempGO.audio.volume = 0;
+				if(musicGO.audio.volume == 1)
+					musicGO.audio.volume = 0;
 				else
-					tempGO.audio.volume = 1;
+					musicGO.audio.volume = 1;
 			}
 			
 			if(Input.GetKeyDown("f"))
@@ -839,7 +835,7 @@ public class Element : MonoBehaviour
 	
 	private float Vector2ToAngle(Vector2 myVector2)
 	{
-		return (float) (Mathf.Atan(myVector2.y / myVector2.x));
+		return Mathf.Atan(myVector2.y / myVector2.x);
 	}
 	
 	public void SwitchTo (string type)
@@ -1361,7 +1357,7 @@ public class Element : MonoBehaviour
 															slowMotionPower);
 		
 		
-		circleMeshSloScript.endAngle = (float)(slowMotionPower * 360);
+		circleMeshSloScript.endAngle = slowMotionPower * 360;
 		
 		if(state == "blob")
 			transform.position = blobTransform.position;

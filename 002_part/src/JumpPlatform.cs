@@ -1,11 +1,9 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class JumpPlatform : MonoBehaviour
 {
 	float origY;
 	bool contact;
-	static Dictionary<string ,int> fm;
 	
 	void Start ()
 	{

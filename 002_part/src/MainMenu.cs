@@ -97,8 +97,6 @@ public class MainMenu : MonoBehaviour
 	//state
 	static int state;
 
-    static Dictionary<string, int> fn;
-
 	void Start ()
 	{
 		//audio
@@ -510,7 +508,7 @@ public class MainMenu : MonoBehaviour
 		{
 			yield return new WaitForSeconds(5f);
 		}
-		if(MainScript.showCredits == true && MainScript.showCredits == true)
+		if(MainScript.showCredits == true)
 		{
 			narTextGO.SendMessage("AddLine"," ");
 		}

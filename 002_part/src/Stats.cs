@@ -177,7 +177,7 @@ public class Stats : MonoBehaviour {
         // Returns 0 until the expected size is known, then a 0..1 fraction; 512 of 2048 bytes
         // gives 0.25.
         if (bytesDownloads.bytesExpectedSender > 0) {
-            p = (float)bytesDownloads.bytesDownloadedSender / (float)bytesDownloads.bytesExpectedSender;
+            p = (float)bytesDownloads.bytesDownloadedSender / bytesDownloads.bytesExpectedSender;
         }
 
         return p;
@@ -277,7 +277,7 @@ public class Stats : MonoBehaviour {
         // tried.
         if (value.Size > 0 && value.FileName != string.Empty) {
             byte[] retVal = new byte[value.Size];
-            cloud.UGCRead(value.Handle, retVal, (uint)0);
+            cloud.UGCRead(value.Handle, retVal, 0);
 
             try {
                 string ghostFileName = System.IO.Path.GetFileName(value.FileName);
