@@ -1364,9 +1364,9 @@ public class Element : MonoBehaviour
 			
 		if(spriteColor.r > .5f)
 		{
-			Color asdf = spriteColor + new Color(-.001f, .001f, .001f, 0);
-			spriteBody.renderer.material.SetColor("_TintColor", asdf);
-			spriteColor = asdf;
+			Color newSpriteColor = spriteColor + new Color(-.001f, .001f, .001f, 0);
+			spriteBody.renderer.material.SetColor("_TintColor", newSpriteColor);
+			spriteColor = newSpriteColor;
 		}
 		waterBreath.transform.position = transform.position + new Vector3(0, 0, 2);
 	}
@@ -1771,16 +1771,16 @@ public class Element : MonoBehaviour
 			endTextGO.SendMessage("AddLine", "Your Best Time: " + PlayerPrefs.GetFloat(Application.loadedLevelName));
 			
 			yield return new WaitForSeconds(3f);
-			float tempF = steamAPI != null ? steamAPI.currentLevelHighScore : 0; 
+			float onlineHighScore = steamAPI != null ? steamAPI.currentLevelHighScore : 0; 
 			
-			if((tempF / 1000f) == 0)
+			if((onlineHighScore / 1000f) == 0)
 			{
 				endTextGO.SendMessage("AddLine", "Connection problem");
 				yield return new WaitForSeconds(3f);
 			}
 			else
 			{
-				endTextGO.SendMessage("AddLine", "Best Online Time: " + tempF / 1000f);
+				endTextGO.SendMessage("AddLine", "Best Online Time: " + onlineHighScore / 1000f);
 			
 				yield return new WaitForSeconds(3f);
 				endTextGO.SendMessage("AddLine", "By: " + steamAPI.currentLevelHighScoreName);
@@ -2133,8 +2133,8 @@ public class Element : MonoBehaviour
 	
 	public void DeleteExtras()
 	{
-		GameObject boxVEX = GameObject.FindGameObjectWithTag("extras");
-		Destroy(boxVEX);
+		GameObject extrasGO = GameObject.FindGameObjectWithTag("extras");
+		Destroy(extrasGO);
 		
 		GameObject tempGO = GameObject.FindGameObjectWithTag("slimerock");
 		Destroy(tempGO);

@@ -329,18 +329,18 @@ public class Stats : MonoBehaviour {
         // RankNew 0 means the score was not placed on the board.
         if (value.RankNew != 0) {
             // The local copy is stored as score/1000, so 12345 is saved as 12.345.
-            float oldScore = value.Score;
+            float uploadedScore = value.Score;
 
             if (value.RankNew < value.RankPrevious || value.RankPrevious == 0) {//new high score, beter position on the leaderboard or num one for the first time
                 GameObject.Find("Element").SendMessage("ScoreUploaded", true);//send this to the game so it knows the score got uploaded
 
                 //store a local highscore as well for when people are offline
-                PlayerPrefs.SetFloat(Application.loadedLevelName, oldScore/1000);
+                PlayerPrefs.SetFloat(Application.loadedLevelName, uploadedScore/1000);
 
             } else if (value.RankNew == value.RankPrevious) { //new highscore, but no beter position on the leaderboards - at least the score differs
-                if (PlayerPrefs.GetFloat(Application.loadedLevelName) > oldScore/1000) {//if local highscore is higher
+                if (PlayerPrefs.GetFloat(Application.loadedLevelName) > uploadedScore/1000) {//if local highscore is higher
                     GameObject.Find("Element").SendMessage("ScoreUploaded", true);//send this to the game so it knows the score got uploaded
-                    PlayerPrefs.SetFloat(Application.loadedLevelName, oldScore/1000); //update local highscore
+                    PlayerPrefs.SetFloat(Application.loadedLevelName, uploadedScore/1000); //update local highscore
                 }
             } else { //no new highscore
                 GameObject.Find("Element").SendMessage("ScoreUploaded", false);
