@@ -5,7 +5,7 @@ using ManagedSteam;
 using UnityEngine;
 using Xunit;
 
-// Playing a level (issue 7): the example's play levels, driven by keys, axes and buttons, with the touches the host delivers.
+// Playing a level: the example's play levels, driven by keys, axes and buttons, with the touches the host delivers.
 public class LevelTests : Scene {
 	static GameObject El { get { return Find("Element"); } }
 	static Element Player { get { return El.GetComponent<Element>(); } }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The small level scripts (issue 10), on the objects a play level holds; touches as the host's physics plays them.
+// The small level scripts, on the objects a play level holds; touches as the host's physics plays them.
 public class MechanicsTests : Scene {
 	static GameObject At(string name, float x = 0, float y = 0, string tag = null) { GameObject go = Scenes.Obj(name, null, tag); go.transform.position = new Vector3(x, y, 0); return go; }
 	static T On<T>(string name, float x = 0, float y = 0, string tag = null) where T : Component { return At(name, x, y, tag).AddComponent<T>(); }

@@ -5,7 +5,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
-// Replays, ghosts and hints (issue 8): SaveReplay on the player of the example's play levels.
+// Replays, ghosts and hints: SaveReplay on the player of the example's play levels.
 public class ReplayTests : Scene {
 	static GameObject El { get { return Find("Element"); } }
 	static string Dat { get { return Application.dataPath + "/replays/S1L1.dat"; } }
